@@ -1,0 +1,37 @@
+using UnityEngine;
+
+namespace GameAnalyticsSDK
+{
+    public enum GAGender
+    {
+        Undefined = 0,
+        male = 1,
+        female = 2
+    }
+
+    public enum GAErrorSeverity
+    {
+        Undefined = 0,
+        Debug = 1,
+        Info = 2,
+        Warning = 3,
+        Error = 4,
+        Critical = 5
+    }
+
+    public enum GAProgressionStatus                   // Used to signify player progression
+    {
+        Undefined = 0,
+        Start = 1,
+        Complete = 2,
+        Fail = 3
+    }
+
+
+    public enum GAResourceFlowType                    // Used to track virtual economy
+    {
+        Undefined = 0,
+        Source = 1,
+        Sink = 2
+    }
+}

@@ -1,7 +1,6 @@
 using System;
 
 // ADs
-using AdColony;
 using UnityEngine.Advertisements;
 
 public class ADCVideoZone

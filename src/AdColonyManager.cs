@@ -42,20 +42,20 @@ public class AdColonyManager
     public static void Initialize(){
         AdColony.OnVideoStarted = delegate()
         {
-            AdColonyManager.OnVideoStarted.Invoke();
+            AdColonyManager.OnVideoStarted?.Invoke();
 		};
 		AdColony.OnVideoFinished = delegate(bool _shown)
 		{
 			AdColonyManager.isAdShowing = false;
-			AdColonyManager.OnVideoFinished.Invoke (_shown);
+			AdColonyManager.OnVideoFinished?.Invoke (_shown);
 		};
 		AdColony.OnV4VCResult = delegate (bool _success, string _name, int _amount)
 		{
-            AdColonyManager.OnV4VCResult.Invoke(_success, _name, _amount);
+            AdColonyManager.OnV4VCResult?.Invoke(_success, _name, _amount);
         };
 		AdColony.OnAdAvailabilityChange = delegate (bool _available, string _zone)
 		{
-            AdColonyManager.OnAdAvailabilityChange.Invoke (_available, _zone);
+            AdColonyManager.OnAdAvailabilityChange?.Invoke (_available, _zone);
 		};
 		AdColony.Configure("1.0", AdColonyManager.APP_ID, new string[]{
 			AdColonyManager.LOAD_LEVEL,

@@ -43,9 +43,9 @@ public class AudioManager : MonoBehaviour
 	}
 	#endregion
 	
-	public static AudioSource PlayMusic(AudioClip _clip, float _crossfade = 3.0f, bool _loop = true, float _volume = 1.0f, float _pitch = 1.0f, System.Threading.ThreadStart _onend = null)
+	public static AudioSource PlayMusic(AudioClip _clip, float _crossfade = 3.0f, bool loop = true, float _volume = 1.0f, float _pitch = 1.0f, System.Threading.ThreadStart _onend = null)
 	{
-		AudioSource music = AudioManager.LoadMusic(_clip, _loop, _volume, _pitch);
+		AudioSource music = AudioManager.LoadMusic(_clip, loop, _volume, _pitch);
 		if(!music.enabled){
 			music.enabled = true;
 		}

@@ -256,7 +256,7 @@ public class NGUIManager : MonoBehaviour
 		}
 	}
 
-	public static void ActivateWidget(GameObject _go, bool _active)
+	public static void ActivateWidget(GameObject _go, bool _active = true)
 	{
 		NGUITools.SetActive(_go, _active);
 	}

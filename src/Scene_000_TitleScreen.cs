@@ -414,7 +414,7 @@ public class Scene_000_TitleScreen : MonoBehaviour
 			{
 				Score score = SaveData.GetLevel(i);
 
-				if (score == null) { score = new Score(SaveData.m_user_id, i, 0); }
+				if (score == null) { score = new Score(SaveData.m_user_id, i, 0, null); }
 				
 				level_select_screen.AddLevel(score);
 				NGUIManager.c_events["NGUI_LevelSelect_Play_Button_" + i].onPress += OnClick_Play_Level;

@@ -44,7 +44,7 @@ public class Scene_SaveParseScoresToFirebase : MonoBehaviour
     {
         // If not debug build, load first scene
         if (!Debug.isDebugBuild)
-            SceneManager.LoadSceneAsync(0);
+            UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(0);
         else
         {
             // Add NGUI Background

@@ -1,0 +1,129 @@
+// Stand-in for Unity's AudioClip, AudioSource and AudioListener (UnityEngine): silent clips with a
+// length; a source "plays" a clip for its length in real time (scaled by pitch) or loops.
+namespace UnityEngine
+{
+	/// <summary>A silent sound of a name and a length.</summary>
+	public class AudioClip : Object
+	{
+		[SerializeField]
+		int m_Samples;
+		[SerializeField]
+		int m_Channels;
+		[SerializeField]
+		int m_Frequency;
+
+		AudioClip()
+		{
+		}
+
+		/// <summary>Length in seconds (samples / frequency).</summary>
+		public float length
+		{
+			get { return m_Frequency > 0 ? (float)m_Samples / m_Frequency : 0.0f; }
+		}
+
+		public int samples { get { return m_Samples; } }
+		public int channels { get { return m_Channels; } }
+		public int frequency { get { return m_Frequency; } }
+
+		/// <summary>A silent clip of lengthSamples / frequency seconds.</summary>
+		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
+		{
+			return new AudioClip { name = name, m_Samples = lengthSamples, m_Channels = channels, m_Frequency = frequency };
+		}
+	}
+
+	/// <summary>Plays a clip (silently: only its timing is kept).</summary>
+	public class AudioSource : Behaviour
+	{
+		[SerializeField]
+		AudioClip m_Clip;
+		[SerializeField]
+		float m_Volume = 1.0f;
+		[SerializeField]
+		float m_Pitch = 1.0f;
+		[SerializeField]
+		bool m_Loop;
+		[SerializeField]
+		bool m_PlayOnAwake = true;
+		[SerializeField]
+		bool m_Mute;
+
+		bool m_playing;
+		bool m_paused;
+		float m_position; // seconds of the clip played before m_since
+		float m_since;    // Time.realtimeSinceStartup at (re)start
+
+		public AudioClip clip { get { return m_Clip; } set { m_Clip = value; } }
+		public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
+		public float pitch { get { return m_Pitch; } set { m_Pitch = value; } }
+		public bool loop { get { return m_Loop; } set { m_Loop = value; } }
+		public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
+		public bool mute { get { return m_Mute; } set { m_Mute = value; } }
+
+		float played
+		{
+			get { return m_position + (m_paused ? 0.0f : (Time.realtimeSinceStartup - m_since) * Mathf.Abs(m_Pitch)); }
+		}
+
+		/// <summary>From Play() until the clip's length has passed (always while looping), not while paused.</summary>
+		public bool isPlaying
+		{
+			get { return m_playing && !m_paused && m_Clip != null && (m_Loop || played < m_Clip.length); }
+		}
+
+		/// <summary>Position in the clip in seconds.</summary>
+		public float time
+		{
+			get
+			{
+				if (!m_playing || m_Clip == null || m_Clip.length <= 0)
+					return 0.0f;
+				return m_Loop ? played % m_Clip.length : Mathf.Min(played, m_Clip.length);
+			}
+		}
+
+		public void Play()
+		{
+			m_playing = true;
+			m_paused = false;
+			m_position = 0.0f;
+			m_since = Time.realtimeSinceStartup;
+		}
+
+		public void Stop()
+		{
+			m_playing = false;
+			m_paused = false;
+		}
+
+		public void Pause()
+		{
+			if (!m_playing || m_paused)
+				return;
+			m_position = played;
+			m_paused = true;
+		}
+
+		public void UnPause()
+		{
+			if (!m_paused)
+				return;
+			m_paused = false;
+			m_since = Time.realtimeSinceStartup;
+		}
+
+		public void PlayOneShot(AudioClip clip, float volumeScale = 1.0f)
+		{
+		}
+	}
+
+	/// <summary>The listener: the master volume.</summary>
+	public class AudioListener : Behaviour
+	{
+		/// <summary>Master volume 0..1.</summary>
+		public static float volume { get; set; } = 1.0f;
+
+		public static bool pause { get; set; }
+	}
+}

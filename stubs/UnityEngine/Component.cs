@@ -1,0 +1,124 @@
+// Stand-in for Unity's Component and Behaviour (UnityEngine): a part attached to a GameObject.
+using System;
+
+namespace UnityEngine
+{
+	/// <summary>A part of a GameObject.</summary>
+	public class Component : Object
+	{
+		internal GameObject m_gameObject;
+
+		public GameObject gameObject
+		{
+			get { return m_gameObject; }
+		}
+
+		public Transform transform
+		{
+			get { return m_gameObject.transform; }
+		}
+
+		public override string name
+		{
+			get { return m_gameObject != null ? m_gameObject.name : base.name; }
+			set
+			{
+				if (m_gameObject != null)
+					m_gameObject.name = value;
+				else
+					base.name = value;
+			}
+		}
+
+		public string tag
+		{
+			get { return m_gameObject.tag; }
+			set { m_gameObject.tag = value; }
+		}
+
+		public bool CompareTag(string tag)
+		{
+			return m_gameObject.CompareTag(tag);
+		}
+
+		public T GetComponent<T>()
+		{
+			return m_gameObject.GetComponent<T>();
+		}
+
+		public Component GetComponent(Type type)
+		{
+			return m_gameObject.GetComponent(type);
+		}
+
+		public Component GetComponent(string type)
+		{
+			return m_gameObject.GetComponent(type);
+		}
+
+		public T[] GetComponents<T>()
+		{
+			return m_gameObject.GetComponents<T>();
+		}
+
+		public T GetComponentInChildren<T>(bool includeInactive = false)
+		{
+			return m_gameObject.GetComponentInChildren<T>(includeInactive);
+		}
+
+		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+		{
+			return m_gameObject.GetComponentsInChildren<T>(includeInactive);
+		}
+
+		public T GetComponentInParent<T>(bool includeInactive = false)
+		{
+			return m_gameObject.GetComponentInParent<T>(includeInactive);
+		}
+
+		public T[] GetComponentsInParent<T>(bool includeInactive = false)
+		{
+			return m_gameObject.GetComponentsInParent<T>(includeInactive);
+		}
+
+		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+		{
+			m_gameObject.SendMessage(methodName, value, options);
+		}
+
+		public void SendMessage(string methodName, SendMessageOptions options)
+		{
+			m_gameObject.SendMessage(methodName, options);
+		}
+
+		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+		{
+			m_gameObject.BroadcastMessage(methodName, value, options);
+		}
+	}
+
+	/// <summary>A component that can be enabled or disabled.</summary>
+	public class Behaviour : Component
+	{
+		[SerializeField]
+		bool m_Enabled = true;
+
+		public bool enabled
+		{
+			get { return m_Enabled; }
+			set
+			{
+				if (m_Enabled == value)
+					return;
+				m_Enabled = value;
+				if (this is MonoBehaviour mb)
+					Engine.Refresh(mb);
+			}
+		}
+
+		public bool isActiveAndEnabled
+		{
+			get { return m_Enabled && m_gameObject.activeInHierarchy; }
+		}
+	}
+}

@@ -1,6 +1,6 @@
 // Stand-in for the Facebook SDK's FB (Facebook.Unity): sign-in, Graph API, app requests and app events,
-// answered from a local test account instead of the network. Callbacks run at once, on the caller's
-// thread.
+// answered from a local test account instead of the network. As the SDK does, each answer comes later
+// (on the next frame), never inside the call.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -33,6 +33,32 @@ namespace Facebook.Unity
 
 		static Account s_account;
 		static int s_request_count;
+		static readonly Queue<Action> s_answers = new Queue<Action>();
+		static GameObject s_host;
+
+		/// <summary>Queues an answer for the next frame.</summary>
+		static void Answer(Action _answer)
+		{
+			if (s_host == null)
+			{
+				s_host = new GameObject("Facebook");
+				UnityEngine.Object.DontDestroyOnLoad(s_host);
+				s_host.AddComponent<FacebookAnswers>();
+			}
+			s_answers.Enqueue(_answer);
+		}
+
+		/// <summary>Gives the answers queued before this frame.</summary>
+		class FacebookAnswers : MonoBehaviour
+		{
+			void Update()
+			{
+				for (int i = s_answers.Count; i > 0; i--)
+				{
+					s_answers.Dequeue()();
+				}
+			}
+		}
 
 		public static bool IsInitialized { get; private set; }
 		public static bool IsLoggedIn { get { return AccessToken.CurrentAccessToken != null; } }
@@ -40,10 +66,7 @@ namespace Facebook.Unity
 		public static void Init(InitDelegate onInitComplete)
 		{
 			IsInitialized = true;
-			if (onInitComplete != null)
-			{
-				onInitComplete();
-			}
+			Answer(() => { if (onInitComplete != null) onInitComplete(); });
 		}
 
 		/// <summary>Logs the test account in; the token expires 60 days from now.</summary>
@@ -66,10 +89,7 @@ namespace Facebook.Unity
 					{ "granted_permissions", permissions == null ? new List<string>() : permissions.ToList() }
 				}));
 			}
-			if (callback != null)
-			{
-				callback(result);
-			}
+			Answer(() => { if (callback != null) callback(result); });
 		}
 
 		public static void LogOut()
@@ -123,10 +143,7 @@ namespace Facebook.Unity
 				result = Result.Failure("unknown Graph API request: " + method + " " + query);
 			}
 
-			if (callback != null)
-			{
-				callback(result);
-			}
+			Answer(() => { if (callback != null) callback(result); });
 		}
 
 		/// <summary>
@@ -149,10 +166,7 @@ namespace Facebook.Unity
 				result.To = asked;
 				Console.WriteLine("Facebook: app request \"" + message + "\" sent to " + asked.Count + " (" + string.Join(", ", asked) + ")");
 			}
-			if (callback != null)
-			{
-				callback(result);
-			}
+			Answer(() => { if (callback != null) callback(result); });
 		}
 
 		/// <summary>Prints the event as one line.</summary>

@@ -197,7 +197,7 @@ public class SaveData {
 			m_profile.SetLevelScore(_id, _score);
 
 			// SAVE ONLINE
-			FirebaseManager.saveScore(FacebookManager.m_user_id, _id, (double)_score);
+			if (FacebookManager.isConnected) FirebaseManager.saveScore(FacebookManager.m_user_id, _id, (double)_score);
 
 			SaveProfile();
 		}

@@ -27,8 +27,9 @@ public class ThreadManager : MonoBehaviour
 	public static void DelayCallback( float _time, ThreadStart _callback )
 	{
 		// Time is in milliseconds. A period of -1 makes the timer fire once.
-		new Timer(
-			(_p) => { InvokeCallback(_callback); },
+		Timer timer = null;
+		timer = new Timer(
+			(_p) => { GC.KeepAlive(timer); InvokeCallback(_callback); },
 			null, TimeSpan.FromMilliseconds(_time), TimeSpan.FromMilliseconds(-1)
 		);
 	}

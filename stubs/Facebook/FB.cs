@@ -162,8 +162,6 @@ namespace Facebook.Unity
 				List<string> asked = to != null ? to.ToList() : s_account.Friends.Select(f => f.Key).ToList();
 				string id = (++s_request_count).ToString(CultureInfo.InvariantCulture);
 				result = Result.Success(JsonSerializer.Serialize(new Dictionary<string, object> { { "request", id }, { "to", asked } }));
-				result.RequestID = id;
-				result.To = asked;
 				Console.WriteLine("Facebook: app request \"" + message + "\" sent to " + asked.Count + " (" + string.Join(", ", asked) + ")");
 			}
 			Answer(() => { if (callback != null) callback(result); });

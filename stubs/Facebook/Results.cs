@@ -15,9 +15,7 @@ namespace Facebook.Unity
 	/// <summary>The HTTP method of a Graph API request.</summary>
 	public enum HttpMethod
 	{
-		GET,
-		POST,
-		DELETE
+		GET
 	}
 
 	/// <summary>
@@ -43,11 +41,9 @@ namespace Facebook.Unity
 	{
 	}
 
-	/// <summary>The answer to FB.AppRequest: the request's id and the ids of the people asked.</summary>
+	/// <summary>The answer to FB.AppRequest.</summary>
 	public interface IAppRequestResult : IResult
 	{
-		string RequestID { get; }
-		IEnumerable<string> To { get; }
 	}
 
 	/// <summary>One class for every result kind; the stand-in never cancels.</summary>
@@ -58,8 +54,6 @@ namespace Facebook.Unity
 		public string RawResult { get; private set; }
 		public IDictionary<string, object> ResultDictionary { get { return Json.Deserialize(RawResult) as Dictionary<string, object>; } }
 		public Texture2D Texture { get; set; }
-		public string RequestID { get; set; }
-		public IEnumerable<string> To { get; set; }
 
 		/// <summary>A success answering raw (JSON text).</summary>
 		public static Result Success(string raw)

@@ -11,21 +11,10 @@ public class FastRandom
 		m_random = new System.Random();
 	}
 
-	public FastRandom(int seed)
-	{
-		Reinitialise(seed);
-	}
-
 	/// <summary>Restarts the sequence from seed: the same seed gives the same numbers.</summary>
 	public void Reinitialise(int seed)
 	{
 		m_random = new System.Random(seed);
-	}
-
-	/// <summary>A number from 0 up to but not including upperBound.</summary>
-	public int Next(int upperBound)
-	{
-		return m_random.Next(upperBound);
 	}
 
 	/// <summary>A number from lowerBound up to but not including upperBound.</summary>

@@ -171,8 +171,6 @@ namespace Firebase.Database
 
 		public string Key { get; private set; }
 
-		public bool Exists { get { return m_data.HasValue; } }
-
 		/// <summary>
 		/// Null when empty; a leaf's long, double, string or bool; a branch's Dictionary&lt;string, object&gt;
 		/// of the same (the shapes of Facebook.MiniJSON, whose parser this reuses).

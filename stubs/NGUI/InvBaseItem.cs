@@ -12,11 +12,6 @@ public class InvBaseItem
 		None,
 		Weapon,
 		Shield,
-		Body,
-		Shoulders,
-		Bracers,
-		Boots,
-		Trinket,
 	}
 
 	/// <summary>Id, unique within the databases.</summary>

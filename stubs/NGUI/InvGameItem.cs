@@ -23,8 +23,6 @@ public class InvGameItem
 		Legendary,
 	}
 
-	/// <summary>Id the item was made with.</summary>
-	[SerializeField] int m_base_item_id;
 	[SerializeField] InvBaseItem m_base_item;
 
 	public Quality quality = Quality.Sturdy;
@@ -32,7 +30,6 @@ public class InvGameItem
 
 	public InvGameItem(int id, InvBaseItem baseItem)
 	{
-		m_base_item_id = id;
 		m_base_item = baseItem;
 	}
 

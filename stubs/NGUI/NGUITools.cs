@@ -12,16 +12,6 @@ public static class NGUITools
 		return go;
 	}
 
-	/// <summary>Adds a new empty object under parent, placed as AddChild(parent, prefab) places it.</summary>
-	public static GameObject AddChild(GameObject parent)
-	{
-		GameObject go = new GameObject("GameObject");
-		if (parent != null)
-			go.transform.parent = parent.transform;
-		Place(parent, go);
-		return go;
-	}
-
 	static void Place(GameObject parent, GameObject go)
 	{
 		Transform t = go.transform;

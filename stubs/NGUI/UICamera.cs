@@ -11,8 +11,6 @@ public class UICamera : MonoBehaviour
 	/// <summary>One finger (or the mouse) that is down.</summary>
 	public class MouseOrTouch
 	{
-		/// <summary>Screen position.</summary>
-		public Vector2 pos;
 	}
 
 	/// <summary>Object that gets the events that hit no widget.</summary>

@@ -8,10 +8,6 @@ namespace UnityEngine
 	{
 		/// <summary>Folder for saved data (a setting of the player).</summary>
 		public static string persistentDataPath { get; set; } = Directory.GetCurrentDirectory();
-
-		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
-		public static int targetFrameRate { get; set; } = -1;
 	}
 
 	/// <summary>Facts about the device.</summary>

@@ -8,8 +8,6 @@ namespace UnityEngine
 		[SerializeField]
 		int m_Samples;
 		[SerializeField]
-		int m_Channels;
-		[SerializeField]
 		int m_Frequency;
 
 		AudioClip()
@@ -22,14 +20,10 @@ namespace UnityEngine
 			get { return m_Frequency > 0 ? (float)m_Samples / m_Frequency : 0.0f; }
 		}
 
-		public int samples { get { return m_Samples; } }
-		public int channels { get { return m_Channels; } }
-		public int frequency { get { return m_Frequency; } }
-
 		/// <summary>A silent clip of lengthSamples / frequency seconds.</summary>
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
 		{
-			return new AudioClip { name = name, m_Samples = lengthSamples, m_Channels = channels, m_Frequency = frequency };
+			return new AudioClip { name = name, m_Samples = lengthSamples, m_Frequency = frequency };
 		}
 	}
 
@@ -46,8 +40,6 @@ namespace UnityEngine
 		bool m_Loop;
 		[SerializeField]
 		bool m_PlayOnAwake = true;
-		[SerializeField]
-		bool m_Mute;
 
 		bool m_playing;
 		bool m_paused;
@@ -59,7 +51,6 @@ namespace UnityEngine
 		public float pitch { get { return m_Pitch; } set { m_Pitch = value; } }
 		public bool loop { get { return m_Loop; } set { m_Loop = value; } }
 		public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
-		public bool mute { get { return m_Mute; } set { m_Mute = value; } }
 
 		float played
 		{
@@ -72,49 +63,12 @@ namespace UnityEngine
 			get { return m_playing && !m_paused && m_Clip != null && (m_Loop || played < m_Clip.length); }
 		}
 
-		/// <summary>Position in the clip in seconds.</summary>
-		public float time
-		{
-			get
-			{
-				if (!m_playing || m_Clip == null || m_Clip.length <= 0)
-					return 0.0f;
-				return m_Loop ? played % m_Clip.length : Mathf.Min(played, m_Clip.length);
-			}
-		}
-
 		public void Play()
 		{
 			m_playing = true;
 			m_paused = false;
 			m_position = 0.0f;
 			m_since = Time.realtimeSinceStartup;
-		}
-
-		public void Stop()
-		{
-			m_playing = false;
-			m_paused = false;
-		}
-
-		public void Pause()
-		{
-			if (!m_playing || m_paused)
-				return;
-			m_position = played;
-			m_paused = true;
-		}
-
-		public void UnPause()
-		{
-			if (!m_paused)
-				return;
-			m_paused = false;
-			m_since = Time.realtimeSinceStartup;
-		}
-
-		public void PlayOneShot(AudioClip clip, float volumeScale = 1.0f)
-		{
 		}
 	}
 
@@ -123,7 +77,5 @@ namespace UnityEngine
 	{
 		/// <summary>Master volume 0..1.</summary>
 		public static float volume { get; set; } = 1.0f;
-
-		public static bool pause { get; set; }
 	}
 }

@@ -16,8 +16,6 @@ namespace UnityEngine
 		[SerializeField]
 		float m_FarClipPlane = 1000.0f;
 		[SerializeField]
-		float m_Depth;
-		[SerializeField]
 		float m_Aspect = -1.0f;
 		[SerializeField]
 		bool m_CustomProjection;
@@ -58,33 +56,12 @@ namespace UnityEngine
 			set { m_OrthographicSize = value; }
 		}
 
-		public float nearClipPlane
-		{
-			get { return m_NearClipPlane; }
-			set { m_NearClipPlane = value; }
-		}
-
-		public float farClipPlane
-		{
-			get { return m_FarClipPlane; }
-			set { m_FarClipPlane = value; }
-		}
-
-		public float depth
-		{
-			get { return m_Depth; }
-			set { m_Depth = value; }
-		}
-
 		/// <summary>Width over height (the screen's unless set).</summary>
 		public float aspect
 		{
 			get { return m_Aspect > 0 ? m_Aspect : (float)Screen.width / Screen.height; }
 			set { m_Aspect = value; }
 		}
-
-		public int pixelWidth { get { return Screen.width; } }
-		public int pixelHeight { get { return Screen.height; } }
 
 		/// <summary>The projection: the orthographic one of size and aspect unless one was set.</summary>
 		public Matrix4x4 projectionMatrix
@@ -101,16 +78,6 @@ namespace UnityEngine
 				m_Projection = value;
 				m_CustomProjection = true;
 			}
-		}
-
-		public void ResetProjectionMatrix()
-		{
-			m_CustomProjection = false;
-		}
-
-		public void ResetAspect()
-		{
-			m_Aspect = -1.0f;
 		}
 
 		public Vector3 WorldToViewportPoint(Vector3 p)

@@ -1,6 +1,4 @@
 // Stand-in for Unity's Component and Behaviour (UnityEngine): a part attached to a GameObject.
-using System;
-
 namespace UnityEngine
 {
 	/// <summary>A part of a GameObject.</summary>
@@ -30,35 +28,9 @@ namespace UnityEngine
 			}
 		}
 
-		public string tag
-		{
-			get { return m_gameObject.tag; }
-			set { m_gameObject.tag = value; }
-		}
-
-		public bool CompareTag(string tag)
-		{
-			return m_gameObject.CompareTag(tag);
-		}
-
 		public T GetComponent<T>()
 		{
 			return m_gameObject.GetComponent<T>();
-		}
-
-		public Component GetComponent(Type type)
-		{
-			return m_gameObject.GetComponent(type);
-		}
-
-		public Component GetComponent(string type)
-		{
-			return m_gameObject.GetComponent(type);
-		}
-
-		public T[] GetComponents<T>()
-		{
-			return m_gameObject.GetComponents<T>();
 		}
 
 		public T GetComponentInChildren<T>(bool includeInactive = false)
@@ -74,26 +46,6 @@ namespace UnityEngine
 		public T GetComponentInParent<T>(bool includeInactive = false)
 		{
 			return m_gameObject.GetComponentInParent<T>(includeInactive);
-		}
-
-		public T[] GetComponentsInParent<T>(bool includeInactive = false)
-		{
-			return m_gameObject.GetComponentsInParent<T>(includeInactive);
-		}
-
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			m_gameObject.SendMessage(methodName, value, options);
-		}
-
-		public void SendMessage(string methodName, SendMessageOptions options)
-		{
-			m_gameObject.SendMessage(methodName, options);
-		}
-
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			m_gameObject.BroadcastMessage(methodName, value, options);
 		}
 	}
 
@@ -114,11 +66,6 @@ namespace UnityEngine
 				if (this is MonoBehaviour mb)
 					Engine.Refresh(mb);
 			}
-		}
-
-		public bool isActiveAndEnabled
-		{
-			get { return m_Enabled && m_gameObject.activeInHierarchy; }
 		}
 	}
 }

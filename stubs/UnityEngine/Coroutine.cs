@@ -40,14 +40,5 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
-
-		public float progress
-		{
-			get { return isDone ? 1.0f : 0.0f; }
-		}
-
-		public bool allowSceneActivation { get; set; } = true;
-
-		public int priority { get; set; }
 	}
 }

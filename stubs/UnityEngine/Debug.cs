@@ -16,14 +16,9 @@ namespace UnityEngine
 		}
 
 		public static void Log(object message) { Write("", message); }
-		public static void Log(object message, Object context) { Write("", message); }
 		public static void LogWarning(object message) { Write("Warning: ", message); }
-		public static void LogWarning(object message, Object context) { Write("Warning: ", message); }
 		public static void LogError(object message) { Write("Error: ", message); }
-		public static void LogError(object message, Object context) { Write("Error: ", message); }
-		public static void LogFormat(string format, params object[] args) { Write("", string.Format(format, args)); }
 		public static void LogException(Exception exception) { Write("Exception: ", exception.GetType().Name + ": " + exception.Message + " at " + FirstFrame(exception)); }
-		public static void LogException(Exception exception, Object context) { LogException(exception); }
 
 		static string FirstFrame(Exception e)
 		{

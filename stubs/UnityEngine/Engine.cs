@@ -18,18 +18,16 @@ namespace UnityEngine
 
 		internal static readonly List<GameObject> s_objects = new List<GameObject>();
 		internal static readonly List<MonoBehaviour> s_scripts = new List<MonoBehaviour>();
-		static int s_order;
 
 		// scene loading
 		internal static readonly List<string> s_scene_names = new List<string>();
 		internal static readonly Dictionary<string, Action> s_scene_builders = new Dictionary<string, Action>();
-		internal static string s_scene;
 		static string s_pending_scene;
 		static AsyncOperation s_pending_op;
 		static bool s_building;
 		static readonly List<MonoBehaviour> s_awake_queue = new List<MonoBehaviour>();
 
-		/// <summary>A pending Invoke / InvokeRepeating.</summary>
+		/// <summary>A pending Invoke.</summary>
 		sealed class Invocation
 		{
 			public MonoBehaviour target;
@@ -70,10 +68,7 @@ namespace UnityEngine
 			c.m_gameObject = go;
 			go.m_components.Add(c);
 			if (c is MonoBehaviour mb)
-			{
-				mb.m_order = ++s_order;
 				s_scripts.Add(mb);
-			}
 		}
 
 		internal static Transform TransformOf(Object o)
@@ -225,11 +220,6 @@ namespace UnityEngine
 			s_invokes.RemoveAll(inv => inv.cancelled);
 		}
 
-		internal static bool IsInvoking(MonoBehaviour mb, string method)
-		{
-			return s_invokes.Exists(inv => !inv.cancelled && inv.target == mb && (method == null || inv.method == method));
-		}
-
 		static void RunInvokes()
 		{
 			foreach (Invocation inv in s_invokes.OrderBy(i => i.due).ToArray())
@@ -371,7 +361,6 @@ namespace UnityEngine
 				Debug.LogError("Can't destroy Transform component of '" + obj.name + "'.");
 				return;
 			}
-			obj.m_destroy_requested = true;
 			s_destroy_queue.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
 		}
 
@@ -527,28 +516,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		internal static GameObject FindWithTag(string tag)
-		{
-			foreach (GameObject go in s_objects)
-				if (go.tag == tag && InScene(go))
-					return go;
-			return null;
-		}
-
-		internal static Object FindObjectOfType(Type type)
-		{
-			foreach (GameObject go in s_objects)
-				if (InScene(go))
-				{
-					if (type.IsInstanceOfType(go))
-						return go;
-					foreach (Component c in go.m_components)
-						if (type.IsInstanceOfType(c) && (!(c is Behaviour b) || b.enabled))
-							return c;
-				}
-			return null;
-		}
-
 		// ---- scenes ----
 
 		internal static string SceneName(int index)
@@ -585,8 +552,6 @@ namespace UnityEngine
 					DestroyGameObject(go);
 			s_objects.RemoveAll(go => go.m_destroyed);
 			s_scripts.RemoveAll(mb => mb.m_destroyed);
-			s_scene = name;
-			Time.levelLoadTime = Time.time;
 			s_building = true;
 			try
 			{

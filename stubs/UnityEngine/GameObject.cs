@@ -32,12 +32,6 @@ namespace UnityEngine
 			Engine.AddTransform(this);
 		}
 
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (Type t in components)
-				AddComponent(t);
-		}
-
 		/// <summary>The object's Transform (its first component).</summary>
 		public Transform transform
 		{
@@ -52,11 +46,6 @@ namespace UnityEngine
 		public int layer { get; set; }
 
 		public string tag { get; set; }
-
-		public bool CompareTag(string tag)
-		{
-			return this.tag == tag;
-		}
 
 		/// <summary>The object's own active flag.</summary>
 		public bool activeSelf
@@ -118,23 +107,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in m_components)
-				if (c.GetType().Name == type)
-					return c;
-			return null;
-		}
-
-		public T[] GetComponents<T>()
-		{
-			List<T> found = new List<T>();
-			foreach (Component c in m_components)
-				if (c is T t)
-					found.Add(t);
-			return found.ToArray();
-		}
-
 		public T GetComponentInChildren<T>(bool includeInactive = false)
 		{
 			T[] all = GetComponentsInChildren<T>(includeInactive);
@@ -172,31 +144,9 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public T[] GetComponentsInParent<T>(bool includeInactive = false)
-		{
-			List<T> found = new List<T>();
-			for (Transform t = transform; t != null; t = t.m_parent)
-				if (includeInactive || t.gameObject.activeInHierarchy)
-					found.AddRange(t.gameObject.GetComponents<T>());
-			return found.ToArray();
-		}
-
 		/// <summary>Calls the named method (any visibility, no or one argument) on every MonoBehaviour of this object.</summary>
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
-			Engine.SendMessage(this, methodName, value, options);
-		}
-
-		public void SendMessage(string methodName, SendMessageOptions options)
-		{
-			Engine.SendMessage(this, methodName, null, options);
-		}
-
-		/// <summary>Like SendMessage, on this object and every child.</summary>
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			foreach (Transform child in transform.m_children.ToArray())
-				child.gameObject.BroadcastMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
 			Engine.SendMessage(this, methodName, value, options);
 		}
 
@@ -204,11 +154,6 @@ namespace UnityEngine
 		public static GameObject Find(string name)
 		{
 			return Engine.Find(name);
-		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			return Engine.FindWithTag(tag);
 		}
 	}
 }

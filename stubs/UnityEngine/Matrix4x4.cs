@@ -38,8 +38,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static Matrix4x4 zero { get { return new Matrix4x4(); } }
-
 		public static Matrix4x4 identity
 		{
 			get { return new Matrix4x4 { m00 = 1, m11 = 1, m22 = 1, m33 = 1 }; }
@@ -48,15 +46,6 @@ namespace UnityEngine
 		public static Matrix4x4 Scale(Vector3 v)
 		{
 			return new Matrix4x4 { m00 = v.x, m11 = v.y, m22 = v.z, m33 = 1 };
-		}
-
-		public static Matrix4x4 Translate(Vector3 v)
-		{
-			Matrix4x4 m = identity;
-			m.m03 = v.x;
-			m.m13 = v.y;
-			m.m23 = v.z;
-			return m;
 		}
 
 		/// <summary>An orthographic projection (OpenGL style, as Unity's).</summary>
@@ -99,18 +88,6 @@ namespace UnityEngine
 		{
 			Vector4 r = this * new Vector4(p.x, p.y, p.z, 1);
 			return r.w == 0 ? new Vector3(r.x, r.y, r.z) : new Vector3(r.x / r.w, r.y / r.w, r.z / r.w);
-		}
-
-		public Vector3 MultiplyPoint3x4(Vector3 p)
-		{
-			Vector4 r = this * new Vector4(p.x, p.y, p.z, 1);
-			return new Vector3(r.x, r.y, r.z);
-		}
-
-		public Vector3 MultiplyVector(Vector3 v)
-		{
-			Vector4 r = this * new Vector4(v.x, v.y, v.z, 0);
-			return new Vector3(r.x, r.y, r.z);
 		}
 
 		public override string ToString()

@@ -7,7 +7,6 @@ namespace UnityEngine
 	/// OnGUI, OnDisable and OnDestroy by name (see Engine).</summary>
 	public class MonoBehaviour : Behaviour
 	{
-		internal int m_order;          // creation order
 		internal bool m_awake;         // Awake has run
 		internal bool m_awake_queued;  // waiting for the end of a scene build
 		internal bool m_enabled_state; // OnEnable has run (and OnDisable not since)
@@ -19,57 +18,15 @@ namespace UnityEngine
 			Engine.AddInvoke(this, methodName, time, -1.0f);
 		}
 
-		/// <summary>Calls the named method after time seconds, then every repeatRate seconds.</summary>
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			Engine.AddInvoke(this, methodName, time, repeatRate);
-		}
-
-		public void CancelInvoke()
-		{
-			Engine.CancelInvoke(this, null);
-		}
-
 		public void CancelInvoke(string methodName)
 		{
 			Engine.CancelInvoke(this, methodName);
-		}
-
-		public bool IsInvoking()
-		{
-			return Engine.IsInvoking(this, null);
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return Engine.IsInvoking(this, methodName);
 		}
 
 		/// <summary>Runs the routine up to its first yield now, then on from frame to frame.</summary>
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			return Engine.StartCoroutine(this, routine);
-		}
-
-		public void StopCoroutine(Coroutine routine)
-		{
-			Engine.StopCoroutine(this, routine, null);
-		}
-
-		public void StopCoroutine(IEnumerator routine)
-		{
-			Engine.StopCoroutine(this, null, routine);
-		}
-
-		public void StopAllCoroutines()
-		{
-			Engine.StopCoroutine(this, null, null);
-		}
-
-		/// <summary>Logs a message (as Debug.Log).</summary>
-		public static void print(object message)
-		{
-			Debug.Log(message);
 		}
 	}
 }

@@ -1,7 +1,5 @@
 // Stand-in for Unity's Object (UnityEngine): the base of every engine object; a destroyed object
 // compares equal to null, as in Unity.
-using System;
-
 namespace UnityEngine
 {
 	/// <summary>Base class of everything the engine keeps (game objects, components, assets).</summary>
@@ -21,9 +19,6 @@ namespace UnityEngine
 		/// <summary>True once the engine has really destroyed the object (end of the frame).</summary>
 		internal bool m_destroyed;
 
-		/// <summary>True when Destroy has been asked for (it happens at the end of the frame).</summary>
-		internal bool m_destroy_requested;
-
 		int m_id = ++s_next_id;
 
 		/// <summary>A shallow copy of an asset (material, texture...) as Instantiate makes it.</summary>
@@ -32,15 +27,8 @@ namespace UnityEngine
 			Object copy = (Object)MemberwiseClone();
 			copy.m_id = ++s_next_id;
 			copy.m_destroyed = false;
-			copy.m_destroy_requested = false;
 			copy.name = name + "(Clone)";
 			return copy;
-		}
-
-		/// <summary>A number unique to this object.</summary>
-		public int GetInstanceID()
-		{
-			return m_id;
 		}
 
 		public override string ToString()
@@ -87,23 +75,6 @@ namespace UnityEngine
 			return Engine.Instantiate(original, null);
 		}
 
-		public static Object Instantiate(Object original, Transform parent)
-		{
-			return Engine.Instantiate(original, parent);
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			Object clone = Engine.Instantiate(original, null);
-			Transform t = Engine.TransformOf(clone);
-			if (t != null)
-			{
-				t.position = position;
-				t.rotation = rotation;
-			}
-			return clone;
-		}
-
 		public static T Instantiate<T>(T original) where T : Object
 		{
 			return (T)Engine.Instantiate(original, null);
@@ -120,29 +91,12 @@ namespace UnityEngine
 			Engine.Destroy(obj, t);
 		}
 
-		/// <summary>Destroys the object at once.</summary>
-		public static void DestroyImmediate(Object obj)
-		{
-			Engine.DestroyNow(obj);
-		}
-
 		/// <summary>Keeps the object's root through scene loads.</summary>
 		public static void DontDestroyOnLoad(Object target)
 		{
 			Transform t = Engine.TransformOf(target);
 			if (t != null)
 				t.root.gameObject.m_dont_destroy_on_load = true;
-		}
-
-		/// <summary>The first live scene object of the given type (active ones).</summary>
-		public static T FindObjectOfType<T>() where T : Object
-		{
-			return (T)Engine.FindObjectOfType(typeof(T));
-		}
-
-		public static Object FindObjectOfType(Type type)
-		{
-			return Engine.FindObjectOfType(type);
 		}
 	}
 }

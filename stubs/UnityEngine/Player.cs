@@ -46,10 +46,5 @@ namespace UnityEngine
 		{
 			Engine.Frame(deltaTime);
 		}
-
-		public static int frameCount
-		{
-			get { return Time.frameCount; }
-		}
 	}
 }

@@ -49,18 +49,6 @@ namespace UnityEngine
 			return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
 		}
 
-		public static float Dot(Quaternion a, Quaternion b)
-		{
-			return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-		}
-
-		/// <summary>The angle in degrees between two rotations.</summary>
-		public static float Angle(Quaternion a, Quaternion b)
-		{
-			float d = Math.Min(Math.Abs(Dot(a, b)), 1.0f);
-			return (float)(Math.Acos(d) * 2.0 * 180.0 / Math.PI);
-		}
-
 		/// <summary>Euler angles in degrees (0..360) such that Euler(eulerAngles) == this.</summary>
 		public Vector3 eulerAngles
 		{
@@ -117,9 +105,6 @@ namespace UnityEngine
 			Vector3 t = Vector3.Cross(u, v) * 2.0f;
 			return v + t * q.w + Vector3.Cross(u, t);
 		}
-
-		public static bool operator ==(Quaternion a, Quaternion b) { return Dot(a, b) > 0.999999f; }
-		public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
 
 		public bool Equals(Quaternion other) { return x == other.x && y == other.y && z == other.z && w == other.w; }
 		public override bool Equals(object other) { return other is Quaternion q && Equals(q); }

@@ -53,22 +53,9 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		[SerializeField]
-		bool m_Enabled = true;
-		[SerializeField]
 		Material m_Material;
 
 		bool m_own_material; // m_Material is this renderer's own copy
-
-		public bool enabled
-		{
-			get { return m_Enabled; }
-			set { m_Enabled = value; }
-		}
-
-		public bool isVisible
-		{
-			get { return m_Enabled && gameObject.activeInHierarchy; }
-		}
 
 		/// <summary>The renderer's own material (copied from the shared one on first use, as Unity does).</summary>
 		public Material material
@@ -82,17 +69,6 @@ namespace UnityEngine
 				}
 				return m_Material;
 			}
-			set
-			{
-				m_Material = value;
-				m_own_material = false;
-			}
-		}
-
-		/// <summary>The material as assigned (shared with other renderers).</summary>
-		public Material sharedMaterial
-		{
-			get { return m_Material; }
 			set
 			{
 				m_Material = value;

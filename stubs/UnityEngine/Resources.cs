@@ -14,22 +14,6 @@ namespace UnityEngine
 			Object asset;
 			return s_assets.TryGetValue(path, out asset) && asset ? asset : null;
 		}
-
-		public static T Load<T>(string path) where T : Object
-		{
-			Object asset = Load(path);
-			if (asset is T t)
-				return t;
-			if (asset is GameObject go && typeof(Component).IsAssignableFrom(typeof(T)))
-				return go.GetComponent<T>();
-			return null;
-		}
-
-		public static Object Load(string path, System.Type systemTypeInstance)
-		{
-			Object asset = Load(path);
-			return asset != null && systemTypeInstance.IsInstanceOfType(asset) ? asset : null;
-		}
 	}
 
 	/// <summary>Layer masks and names (registered with Player.RegisterLayer).</summary>
@@ -40,30 +24,11 @@ namespace UnityEngine
 			{ "Default", 0 }, { "TransparentFX", 1 }, { "Ignore Raycast", 2 }, { "Water", 4 }, { "UI", 5 },
 		};
 
-		int m_Mask;
-
-		public int value
-		{
-			get { return m_Mask; }
-			set { m_Mask = value; }
-		}
-
-		public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
-		public static implicit operator LayerMask(int mask) { return new LayerMask { m_Mask = mask }; }
-
 		/// <summary>The layer index of a name, or -1.</summary>
 		public static int NameToLayer(string layerName)
 		{
 			int layer;
 			return s_layers.TryGetValue(layerName, out layer) ? layer : -1;
-		}
-
-		public static string LayerToName(int layer)
-		{
-			foreach (KeyValuePair<string, int> kv in s_layers)
-				if (kv.Value == layer)
-					return kv.Key;
-			return "";
 		}
 	}
 }

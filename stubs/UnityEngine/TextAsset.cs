@@ -1,6 +1,5 @@
 // Stand-in for Unity's TextAsset and JsonUtility (UnityEngine): a text file asset, and JSON into
 // fields (handed on to System.Text.Json).
-using System.Text;
 using System.Text.Json;
 
 namespace UnityEngine
@@ -25,19 +24,13 @@ namespace UnityEngine
 			get { return m_text; }
 		}
 
-		/// <summary>The text as UTF-8 bytes.</summary>
-		public byte[] bytes
-		{
-			get { return Encoding.UTF8.GetBytes(m_text); }
-		}
-
 		public override string ToString()
 		{
 			return m_text;
 		}
 	}
 
-	/// <summary>JSON to and from objects' public (and [SerializeField]) fields.</summary>
+	/// <summary>JSON into objects' public (and [SerializeField]) fields.</summary>
 	public static class JsonUtility
 	{
 		static readonly JsonSerializerOptions s_options = new JsonSerializerOptions { IncludeFields = true };
@@ -45,11 +38,6 @@ namespace UnityEngine
 		public static T FromJson<T>(string json)
 		{
 			return JsonSerializer.Deserialize<T>(json, s_options);
-		}
-
-		public static string ToJson(object obj)
-		{
-			return JsonSerializer.Serialize(obj, obj.GetType(), s_options);
 		}
 	}
 }

@@ -7,19 +7,11 @@ namespace UnityEngine
 	{
 		[SerializeField]
 		string m_Text = "";
-		[SerializeField]
-		Color m_Color = Color.white;
 
 		public string text
 		{
 			get { return m_Text; }
 			set { m_Text = value; }
-		}
-
-		public Color color
-		{
-			get { return m_Color; }
-			set { m_Color = value; }
 		}
 	}
 
@@ -39,21 +31,5 @@ namespace UnityEngine
 	/// <summary>A box collider.</summary>
 	public class BoxCollider : Collider
 	{
-		[SerializeField]
-		Vector3 m_Size = Vector3.one;
-		[SerializeField]
-		Vector3 m_Center = Vector3.zero;
-
-		public Vector3 size
-		{
-			get { return m_Size; }
-			set { m_Size = value; }
-		}
-
-		public Vector3 center
-		{
-			get { return m_Center; }
-			set { m_Center = value; }
-		}
 	}
 }

@@ -9,10 +9,8 @@ namespace UnityEngine
 	/// <summary>Pixel formats (only named here).</summary>
 	public enum TextureFormat
 	{
-		Alpha8 = 1,
 		RGB24 = 3,
 		RGBA32 = 4,
-		ARGB32 = 5,
 	}
 
 	/// <summary>Base of textures: a size.</summary>
@@ -28,19 +26,11 @@ namespace UnityEngine
 			get { return m_Width; }
 			set { m_Width = value; }
 		}
-
-		public virtual int height
-		{
-			get { return m_Height; }
-			set { m_Height = value; }
-		}
 	}
 
 	/// <summary>A 2D texture with blank pixels.</summary>
 	public class Texture2D : Texture
 	{
-		public TextureFormat format { get; private set; }
-
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true)
 		{
 		}
@@ -50,12 +40,6 @@ namespace UnityEngine
 			name = "";
 			m_Width = width;
 			m_Height = height;
-			this.format = format;
-		}
-
-		/// <summary>Uploads pixel changes (nothing to do here).</summary>
-		public void Apply()
-		{
 		}
 
 		/// <summary>A PNG file (RGBA, 8 bits) of the texture's size.</summary>

@@ -9,12 +9,9 @@ namespace UnityEngine
 		public static float unscaledTime { get; internal set; }
 		public static float unscaledDeltaTime { get; internal set; }
 		public static float realtimeSinceStartup { get; internal set; }
-		public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
 		public static int frameCount { get; internal set; }
 
 		/// <summary>Speed of scaled time (0 pauses it).</summary>
 		public static float timeScale { get; set; } = 1.0f;
-
-		internal static float levelLoadTime;
 	}
 }

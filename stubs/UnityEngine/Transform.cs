@@ -4,10 +4,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	/// <summary>Space of Transform.Rotate / Translate.</summary>
+	/// <summary>Space of Transform.Rotate.</summary>
 	public enum Space
 	{
-		World = 0,
 		Self = 1,
 	}
 
@@ -84,20 +83,11 @@ namespace UnityEngine
 			get { return m_parent == null ? m_LocalScale : Vector3.Scale(m_parent.lossyScale, m_LocalScale); }
 		}
 
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
-
 		/// <summary>A local point to world space.</summary>
 		public Vector3 TransformPoint(Vector3 p)
 		{
 			Vector3 v = m_LocalPosition + m_LocalRotation * Vector3.Scale(m_LocalScale, p);
 			return m_parent == null ? v : m_parent.TransformPoint(v);
-		}
-
-		public Vector3 TransformPoint(float x, float y, float z)
-		{
-			return TransformPoint(new Vector3(x, y, z));
 		}
 
 		/// <summary>A world point to local space.</summary>
@@ -106,21 +96,6 @@ namespace UnityEngine
 			Vector3 v = m_parent == null ? p : m_parent.InverseTransformPoint(p);
 			v = Quaternion.Inverse(m_LocalRotation) * (v - m_LocalPosition);
 			return new Vector3(Div(v.x, m_LocalScale.x), Div(v.y, m_LocalScale.y), Div(v.z, m_LocalScale.z));
-		}
-
-		public Vector3 TransformDirection(Vector3 d)
-		{
-			return rotation * d;
-		}
-
-		public Vector3 InverseTransformDirection(Vector3 d)
-		{
-			return Quaternion.Inverse(rotation) * d;
-		}
-
-		public Vector3 TransformVector(Vector3 v)
-		{
-			return TransformPoint(v) - TransformPoint(Vector3.zero);
 		}
 
 		static float Div(float a, float b)
@@ -136,31 +111,11 @@ namespace UnityEngine
 				rotation = Quaternion.Euler(eulers) * rotation;
 		}
 
-		public void Rotate(float x, float y, float z, Space relativeTo = Space.Self)
-		{
-			Rotate(new Vector3(x, y, z), relativeTo);
-		}
-
-		public void Translate(Vector3 translation, Space relativeTo = Space.Self)
-		{
-			position += relativeTo == Space.Self ? rotation * translation : translation;
-		}
-
-		public void Translate(float x, float y, float z, Space relativeTo = Space.Self)
-		{
-			Translate(new Vector3(x, y, z), relativeTo);
-		}
-
 		/// <summary>The parent; setting it keeps the world position, rotation and scale.</summary>
 		public Transform parent
 		{
 			get { return m_parent; }
 			set { SetParent(value, true); }
-		}
-
-		public void SetParent(Transform parent)
-		{
-			SetParent(parent, true);
 		}
 
 		public void SetParent(Transform parent, bool worldPositionStays)
@@ -206,37 +161,6 @@ namespace UnityEngine
 		public Transform GetChild(int index)
 		{
 			return m_children[index];
-		}
-
-		public int GetSiblingIndex()
-		{
-			return m_parent == null ? 0 : m_parent.m_children.IndexOf(this);
-		}
-
-		public void SetSiblingIndex(int index)
-		{
-			if (m_parent == null)
-				return;
-			m_parent.m_children.Remove(this);
-			m_parent.m_children.Insert(Mathf.Clamp(index, 0, m_parent.m_children.Count), this);
-		}
-
-		public void SetAsLastSibling()
-		{
-			SetSiblingIndex(int.MaxValue);
-		}
-
-		public void SetAsFirstSibling()
-		{
-			SetSiblingIndex(0);
-		}
-
-		public bool IsChildOf(Transform parent)
-		{
-			for (Transform t = this; t != null; t = t.m_parent)
-				if (t == parent)
-					return true;
-			return false;
 		}
 
 		/// <summary>A direct child by name, or a descendant by a path like "a/b".</summary>

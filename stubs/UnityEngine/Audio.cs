@@ -42,9 +42,7 @@ namespace UnityEngine
 		bool m_PlayOnAwake = true;
 
 		bool m_playing;
-		bool m_paused;
-		float m_position; // seconds of the clip played before m_since
-		float m_since;    // Time.realtimeSinceStartup at (re)start
+		float m_since;    // Time.realtimeSinceStartup at Play()
 
 		public AudioClip clip { get { return m_Clip; } set { m_Clip = value; } }
 		public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
@@ -54,20 +52,18 @@ namespace UnityEngine
 
 		float played
 		{
-			get { return m_position + (m_paused ? 0.0f : (Time.realtimeSinceStartup - m_since) * Mathf.Abs(m_Pitch)); }
+			get { return (Time.realtimeSinceStartup - m_since) * Mathf.Abs(m_Pitch); }
 		}
 
-		/// <summary>From Play() until the clip's length has passed (always while looping), not while paused.</summary>
+		/// <summary>From Play() until the clip's length has passed (always while looping).</summary>
 		public bool isPlaying
 		{
-			get { return m_playing && !m_paused && m_Clip != null && (m_Loop || played < m_Clip.length); }
+			get { return m_playing && m_Clip != null && (m_Loop || played < m_Clip.length); }
 		}
 
 		public void Play()
 		{
 			m_playing = true;
-			m_paused = false;
-			m_position = 0.0f;
 			m_since = Time.realtimeSinceStartup;
 		}
 	}

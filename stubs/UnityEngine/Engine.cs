@@ -33,7 +33,6 @@ namespace UnityEngine
 			public MonoBehaviour target;
 			public string method;
 			public float due;
-			public float repeat;
 			public bool cancelled;
 		}
 
@@ -113,7 +112,7 @@ namespace UnityEngine
 			mb.m_enabled_state = on;
 			Call(mb, on ? "OnEnable" : "OnDisable");
 			if (!mb.m_gameObject.activeInHierarchy)
-				StopCoroutine(mb, null, null);
+				StopCoroutines(mb);
 		}
 
 		/// <summary>The object (or a parent) was activated or deactivated.</summary>
@@ -207,15 +206,15 @@ namespace UnityEngine
 
 		// ---- Invoke ----
 
-		internal static void AddInvoke(MonoBehaviour mb, string method, float time, float repeat)
+		internal static void AddInvoke(MonoBehaviour mb, string method, float time)
 		{
-			s_invokes.Add(new Invocation { target = mb, method = method, due = Time.time + time, repeat = repeat });
+			s_invokes.Add(new Invocation { target = mb, method = method, due = Time.time + time });
 		}
 
 		internal static void CancelInvoke(MonoBehaviour mb, string method)
 		{
 			foreach (Invocation inv in s_invokes)
-				if (inv.target == mb && (method == null || inv.method == method))
+				if (inv.target == mb && inv.method == method)
 					inv.cancelled = true;
 			s_invokes.RemoveAll(inv => inv.cancelled);
 		}
@@ -226,15 +225,9 @@ namespace UnityEngine
 			{
 				if (inv.cancelled || inv.due > Time.time)
 					continue;
+				inv.cancelled = true;
 				if (inv.target.m_destroyed)
-				{
-					inv.cancelled = true;
 					continue;
-				}
-				if (inv.repeat > 0.0f)
-					inv.due += inv.repeat;
-				else
-					inv.cancelled = true;
 				MethodInfo m = FindMethod(inv.target.GetType(), inv.method);
 				if (m == null)
 					Debug.LogError("Trying to Invoke method: " + inv.target.GetType().Name + "." + inv.method + " couldn't be called.");
@@ -255,17 +248,18 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
 				return null;
 			}
-			Coroutine c = new Coroutine { m_owner = mb, m_routine = routine, m_last_frame = Time.frameCount };
+			Coroutine c = new Coroutine { m_owner = mb, m_last_frame = Time.frameCount };
 			c.m_stack.Push(routine);
 			s_coroutines.Add(c);
 			Step(c);
 			return c;
 		}
 
-		internal static void StopCoroutine(MonoBehaviour mb, Coroutine coroutine, IEnumerator routine)
+		/// <summary>Stops every coroutine of the script.</summary>
+		internal static void StopCoroutines(MonoBehaviour mb)
 		{
 			foreach (Coroutine c in s_coroutines)
-				if (c.m_owner == mb && (coroutine == null || c == coroutine) && (routine == null || c.m_routine == routine))
+				if (c.m_owner == mb)
 					c.m_done = true;
 		}
 

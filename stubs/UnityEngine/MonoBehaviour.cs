@@ -15,7 +15,7 @@ namespace UnityEngine
 		/// <summary>Calls the named method after time seconds (scaled time).</summary>
 		public void Invoke(string methodName, float time)
 		{
-			Engine.AddInvoke(this, methodName, time, -1.0f);
+			Engine.AddInvoke(this, methodName, time);
 		}
 
 		public void CancelInvoke(string methodName)

@@ -268,27 +268,17 @@ public class WordBoard : MonoBehaviour
     /// </summary>
     public int GetBlocksAvailable()
     {
-        int count = 0;
-        foreach (Letter block in this.c_blocks)
-        {
-            if (block.m_reset && !block.ValidPosition())
-            {
-                count++;
-            }
-        }
-        return count;
+        return this.c_blocks.FindAll(IsFree).Count;
     }
 
     Letter GetFreeBlock()
     {
-        foreach (Letter block in this.c_blocks)
-        {
-            if (block.m_reset && !block.ValidPosition())
-            {
-                return block;
-            }
-        }
-        return null;
+        return this.c_blocks.Find(IsFree);
+    }
+
+    static bool IsFree(Letter _block)
+    {
+        return _block.m_reset && !_block.ValidPosition();
     }
 
     /// <summary>

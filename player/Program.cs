@@ -251,7 +251,8 @@ public static class Program
 	/// <summary>
 	/// The screen: every active widget and button under the NGUI cameras in hierarchy order, indented,
 	/// with its label text, position when off the origin, enabled/disabled for buttons and the name to
-	/// press it by; then the board's rows ('.' empty, '#' a block without a letter).
+	/// press it by; then the debug overlay's lines while it shows (development build) and the board's
+	/// rows ('.' empty, '#' a block without a letter).
 	/// </summary>
 	public static string Show()
 	{
@@ -265,6 +266,14 @@ public static class Program
 		{
 			text.Append(camera.name).Append('\n');
 			ShowChildren(camera.transform, 1, keys, text);
+		}
+
+		GameObject overlay = GameObject.Find("DebugCanvas(Clone)");
+		if (overlay != null)
+		{
+			text.Append("DebugCanvas\n");
+			foreach (string line in overlay.GetComponentInChildren<UnityEngine.UI.Text>().text.Split('\n', StringSplitOptions.RemoveEmptyEntries))
+				text.Append("  ").Append(line).Append('\n');
 		}
 
 		WordBoard board = FindBoard();

@@ -86,7 +86,7 @@ public static class Scenes
 		MainCamera();
 		Scene_000_TitleScreen scene = Script<Scene_000_TitleScreen>("Scene_000_TitleScreen");
 		scene.m_ngui_title_screen_prefab = Prefab("NGUI_Title_Screen", TitleScreen);
-		scene.m_ngui_modeselect_screen_prefab = Prefab("NGUI_ModeSelect_Screen", _root => Screen<NGUI_ModeSelect_Widget>(_root));
+		scene.m_ngui_modeselect_screen_prefab = Prefab("NGUI_ModeSelect_Screen", ModeSelectScreen);
 		scene.m_ngui_levelselect_screen_prefab = Prefab("NGUI_LevelSelect_Screen", LevelSelectScreen);
 		scene.m_ngui_background_prefab = Prefab("NGUI_Background", Background);
 		scene.m_prefab_ngui_loading_screen = Prefab("NGUI_Loading_Screen", LoadingScreen);
@@ -216,10 +216,22 @@ public static class Scenes
 		Under(settings.m_volume_widget, settings.m_volume_sprite, settings.m_novolume_sprite);
 	}
 
-	/// <summary>Level select: the level list (a UIGrid with UICenterOnChild) under the screen.</summary>
+	/// <summary>Mode select, endless unlocked as the high score branch leaves it; each Facebook label
+	/// under its button.</summary>
+	static void ModeSelectScreen(GameObject _root)
+	{
+		NGUI_ModeSelect_Widget modes = Screen<NGUI_ModeSelect_Widget>(_root);
+		modes.m_endless_lock_widget.gameObject.SetActive(false);
+		Under(modes.m_candycane_facebook_button, modes.m_candy_cane_facebook_label);
+		Under(modes.m_endless_facebook_button, modes.m_endless_facebook_label);
+	}
+
+	/// <summary>Level select: the level list (a UIGrid with UICenterOnChild) under the screen; each
+	/// level's Facebook label under its button.</summary>
 	static void LevelSelectScreen(GameObject _root)
 	{
-		Screen<NGUI_LevelSelect_Screen>(_root);
+		NGUI_LevelSelect_Widget level = Screen<NGUI_LevelSelect_Screen>(_root).m_level_select_widget_prefab;
+		Under(level.m_facebook_button, level.m_facebook_label);
 		GameObject grid = Child(_root, "NGUI_LevelSelect_Grid");
 		grid.AddComponent<UIGrid>().arrangement = UIGrid.Arrangement.Vertical;
 		grid.AddComponent<UICenterOnChild>();

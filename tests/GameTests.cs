@@ -202,6 +202,8 @@ public class GameTests
 		Assert.Equal(15, SaveData.GetLevel(-1).m_score);
 		Game.Press("NGUI_Title_Play_Button");
 		Assert.Contains("\"HIGH SCORE: 15\"", Game.Screen);
+		Assert.DoesNotContain("m_endless_lock_widget", Game.Screen);
+		Assert.Contains("m_endless_play_button [enabled]", Game.Screen);
 	}
 
 	/// <summary>From the title, presses a level's play button and waits for the level to load.</summary>

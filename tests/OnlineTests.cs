@@ -93,6 +93,7 @@ public class OnlineTests
 			Game.Press("NGUI_Endless_Leaderboard_Left_Button");
 			Assert.Contains("m_endless_leaderboard_right_button [enabled]", Game.Screen);
 			Game.Press("NGUI_CandyCane_SelectLevel_Button");
+			Assert.DoesNotContain("CONNECT TO FACEBOOK", Game.Screen);    // each label hides with its button
 			Game.Press("NGUI_Leaderboard_Right_Button_1");
 			Assert.True(Level(1).m_left.isEnabled && !Level(1).m_right.isEnabled);
 

@@ -98,6 +98,7 @@ public class ServicesTests
 			DebugManager.Log("line " + i);
 		Game.Wait(25);
 		Assert.Equal("line 3\nline 4\nline 5\nline 6\nline 7\n", text.text);
+		Assert.Contains("DebugCanvas\n  line 3\n  line 4\n  line 5\n  line 6\n  line 7\n", Game.Screen);
 		DebugManager.Log("line 8");
 		Game.Wait(6);
 		Assert.Equal("line 8\n", text.text);

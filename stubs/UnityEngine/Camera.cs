@@ -28,7 +28,7 @@ namespace UnityEngine
 			get
 			{
 				foreach (GameObject go in Engine.s_objects)
-					if (go.tag == "MainCamera" && !go.m_destroyed && !go.isAsset && go.activeInHierarchy)
+					if (go.tag == "MainCamera" && Engine.InScene(go))
 						foreach (Component c in go.m_components)
 							if (c is Camera cam && cam.enabled)
 								return cam;

@@ -106,7 +106,7 @@ namespace UnityEngine
 		/// <summary>Calls OnEnable / OnDisable when the script's enabled-and-active state has changed.</summary>
 		internal static void Refresh(MonoBehaviour mb)
 		{
-			bool on = mb.m_awake && !mb.m_destroyed && mb.enabled && mb.m_gameObject.activeInHierarchy;
+			bool on = Runnable(mb);
 			if (on == mb.m_enabled_state)
 				return;
 			mb.m_enabled_state = on;
@@ -482,7 +482,7 @@ namespace UnityEngine
 
 		// ---- Find ----
 
-		static bool InScene(GameObject go)
+		internal static bool InScene(GameObject go)
 		{
 			return !go.m_destroyed && !go.isAsset && go.activeInHierarchy;
 		}

@@ -53,7 +53,7 @@ public class AudioManager : MonoBehaviour
 			if(_crossfade > 0.0f){
 				TweenVolume.Begin(AudioManager.m_music_current.gameObject, _crossfade, 0.0f);
 				music.volume = 0.1f;
-				TweenVolume.Begin(music.gameObject, _crossfade, 1.0f);
+				TweenVolume.Begin(music.gameObject, _crossfade, _volume);
 			}
 			else{
 				music.volume = _volume;
@@ -134,12 +134,13 @@ public class AudioManager : MonoBehaviour
 			effect = go.AddComponent<AudioSource>();
 			effect.playOnAwake = false;
 			effect.clip = _clip;
-			effect.loop 	= _loop;
-			effect.volume 	= _volume;
-			effect.pitch 	= _pitch;
 			
 			AudioManager.c_effects[_clip.name].Add(effect);
 		}
+
+		effect.loop 	= _loop;
+		effect.volume 	= _volume;
+		effect.pitch 	= _pitch;
 
 		return effect;
 	}

@@ -1,6 +1,8 @@
 using UnityEngine;
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Security.Cryptography;
 using System.Text;
@@ -12,6 +14,39 @@ using System.Text;
 public class EncryptionManager
 {
     const string CONST_SALT = "1QAZ2WSX";
+
+    /// <summary>
+    /// Lets a save file name only the game's own types and the values and collections they are made
+    /// of; a file that names any other type fails to load.
+    /// </summary>
+    sealed class SaveBinder : SerializationBinder
+    {
+        static readonly Type[] c_types = { typeof(string), typeof(object) };
+        static readonly Type[] c_generics = {
+            typeof(Dictionary<,>), typeof(KeyValuePair<,>), typeof(SortedList<,>),
+            typeof(Comparer<>).Assembly.GetType("System.Collections.Generic.GenericEqualityComparer`1"),
+            typeof(Comparer<>).Assembly.GetType("System.Collections.Generic.GenericComparer`1")
+        };
+
+        public override Type BindToType(string _assembly, string _type)
+        {
+            Type type = Type.GetType(_type + ", " + _assembly);
+            if (type == null || !IsSaveType(type))
+            {
+                throw new SerializationException("Type not allowed in a save file: " + _type);
+            }
+            return type;
+        }
+
+        static bool IsSaveType(Type _type)
+        {
+            if (_type.IsGenericType)
+            {
+                return Array.IndexOf(c_generics, _type.GetGenericTypeDefinition()) >= 0 && Array.TrueForAll(_type.GetGenericArguments(), IsSaveType);
+            }
+            return _type.IsPrimitive || Array.IndexOf(c_types, _type) >= 0 || _type.Assembly == typeof(EncryptionManager).Assembly;
+        }
+    }
 
     //--------------------------------------------------
     // METHODS:
@@ -113,6 +148,7 @@ public class EncryptionManager
                 using (CryptoStream cryptoStream = new CryptoStream(fileStream, rijndaelManaged.CreateDecryptor(rijndaelManaged.Key, rijndaelManaged.IV), CryptoStreamMode.Read))
                 {
                     BinaryFormatter binaryFormatter = new BinaryFormatter();
+                    binaryFormatter.Binder = new SaveBinder();
                     data = (binaryFormatter.Deserialize(cryptoStream));
                 }
             }
@@ -145,6 +181,10 @@ public class EncryptionManager
             if (_iv == null)
             {
                 rijndaelManaged.GenerateIV();
+            }
+            else
+            {
+                rijndaelManaged.IV = _iv;
             }
 
             using (MemoryStream memoryStream = new MemoryStream())

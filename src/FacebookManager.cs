@@ -211,6 +211,9 @@ public class FacebookManager
 
     public static void FacebookSDKError(string _error)
 	{
+        // The failed init or login is over, so the next Initialize or Login starts again.
+        isInitiating = false;
+        isConnecting = false;
         if (OnError != null)
         {
             OnError(new FacebookResult(null, _error));

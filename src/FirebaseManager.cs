@@ -207,21 +207,24 @@ public class FirebaseManager
 	public static void getFriendScores( List<string> facebookFriendIds, getFriendScoresEvent callback )
 	{
 		if( m_connected ) {
-			// Used only as a count of outstanding requests. The callback fires when the last one
-			// finishes.
-			Queue taskQueue = new Queue();
+			// Used only as a count of outstanding requests, one item per id, all queued before the
+			// first request is sent and taken under its lock. The callback fires when the last one
+			// finishes, or at once for no ids.
+			Queue taskQueue = new Queue( facebookFriendIds );
 			Dictionary<string, Dictionary<int, double>> scores =
 				new Dictionary<string, Dictionary<int, double>>();
+			if( facebookFriendIds.Count == 0 && callback != null ) ThreadManager.InvokeCallback (
+				new System.Threading.ThreadStart( () => { callback(scores); } // <- NOTE: closure hack
+			));
 			
 			// Ids must be distinct, because Add throws on a repeat. Every friend gets an entry up
 			// front, so a friend with no scores or a failed read maps to an empty dictionary.
 			foreach( string id in facebookFriendIds ) {
-				taskQueue.Enqueue(1); // <- enqueue 1 item. We dequeue it at the end
-				
 				string friend_id = id; // <- NOTE: big discovery: added local variable per iteration!!!! or else "it" (the iteratee) is reused
 				                       //.       creating lots of asynchronous issues.
 				                       //.       Also notice: local variables have to be declared before they are used in closures.
-				scores.Add( friend_id, new Dictionary<int, double>() );
+				Dictionary<int, double> friend_scores = new Dictionary<int, double>(); // <- read by this friend's request alone
+				scores.Add( friend_id, friend_scores );
 				
 				FirebaseDatabase.DefaultInstance
 					.GetReference("facebookUsers")
@@ -241,13 +244,14 @@ public class FirebaseManager
 							if( int.TryParse( snapshot.Key, out level )
 								&& double.TryParse( snapshot.Value.ToString(), out score ) )
 							{
-								scores[friend_id].Add(level, score);
+								friend_scores.Add(level, score);
 							}
 						}
 					}
 					
-					taskQueue.Dequeue();
-					if( taskQueue.Count == 0 && callback != null ) {
+					int left;
+					lock( taskQueue ) { taskQueue.Dequeue(); left = taskQueue.Count; }
+					if( left == 0 && callback != null ) {
 						ThreadManager.InvokeCallback (
 							new System.Threading.ThreadStart( () => { callback(scores); } // <- NOTE: closure hack
 						));

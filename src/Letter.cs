@@ -377,7 +377,14 @@ public class Letter : MonoBehaviour
         try
         {
             this.m_reset = false;
-            ThreadManager.DelayCallback(1000, this.Reset);
+            ThreadManager.DelayCallback(1000, () =>
+            {
+                // a letter dropped again since then was reset by DropOnBoard and stays
+                if (!this.m_reset)
+                {
+                    this.Reset();
+                }
+            });
 
             if (this.m_body)
             {

@@ -37,14 +37,13 @@ public class LoadingScreen : MonoBehaviour {
 	}
 
     /// <summary>
-    /// Moves the object to y `to` at once and returns a tween back to the saved y. The saved value
-    /// is read from the world position, but the tween sets local y.
+    /// Moves the object to world y `to` at once and returns a tween back to its saved world y.
     /// </summary>
     LTDescr moveFromY(GameObject gameObject, float to, float time)
     {
         float position = gameObject.transform.position.y;
         gameObject.transform.position = new Vector3(gameObject.transform.position.x, to, gameObject.transform.position.z);
-        return LeanTween.moveLocalY(gameObject, position, time);
+        return LeanTween.moveY(gameObject, position, time);
     }
 
     /// <summary>

@@ -48,7 +48,7 @@ public class NGUI_Leaderboard_Widget : MonoBehaviour
                     screen.UpdatePortraits(m_facebook_id);
             }
             else
-                DebugManager.Error("LoadPicture", result.Error);
+                DebugManager.Error("LoadPicture", result == null ? "NO RESULT" : result.Error);
         }));
 
         // If not the default picture, set default portrait from cache

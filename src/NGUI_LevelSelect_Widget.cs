@@ -97,7 +97,7 @@ public class NGUI_LevelSelect_Widget : MonoBehaviour
             m_score = _data.m_score;
             m_attempts = _data.m_attempts;
             if(m_score != null) {
-                if (m_score > 0)
+                if (m_score >= 0)
                     m_score_label.text = "HIGH SCORE: " + m_score;
                 else
                     m_score_label.text = "BEST TIME: " + (int) (-m_score/60) + ":" + ((int) -m_score % 60).ToString("D2");
@@ -193,6 +193,7 @@ public class NGUI_LevelSelect_Widget : MonoBehaviour
     public void ResetLeaderboard()
     {
         m_leaderboard_count = 0;
+        m_leaderboard_index = 1;
 
         List<GameObject> tmp = c_leaderboard_widgets;
         c_leaderboard_widgets = new List<GameObject>();
@@ -312,8 +313,8 @@ public class NGUI_LevelSelect_Widget : MonoBehaviour
                         
                         c_leaderboard_widgets.Add(leaderboard_widget);
 
-                        // Set first widget as center
-                        if (c_leaderboard_widgets.Count == 1)
+                        // Set second widget as center
+                        if (c_leaderboard_widgets.Count == 2)
                             m_leaderboard_center = leaderboard_widget.transform;
                     }
 

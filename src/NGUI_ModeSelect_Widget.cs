@@ -179,6 +179,7 @@ public class NGUI_ModeSelect_Widget : MonoBehaviour {
 	public void ResetCandyCaneLeaderboard()
 	{
 		candycane_player_count = 0;
+		m_candycane_index = 1;
 		List<GameObject> children = c_candycane_widgets;
 		c_candycane_widgets = new List<GameObject>();
 		
@@ -249,7 +250,7 @@ public class NGUI_ModeSelect_Widget : MonoBehaviour {
 			if(rankings != null)
 			{
 				HashSet<string> sorted_ids = new HashSet<string>();
-				for(int _i = rankings.c_levels.Count; _i >= 0; _i--)
+				for(int _i = 50; _i >= 0; _i--)
 				{
 					if(rankings.c_levels.ContainsKey(_i))
 					{				
@@ -295,7 +296,7 @@ public class NGUI_ModeSelect_Widget : MonoBehaviour {
 									
 					c_candycane_widgets.Add(child);
 									
-					if(c_candycane_widgets.Count == 1)
+					if(c_candycane_widgets.Count == 2)
 						m_candycane_center = child.transform;
 				}
 				
@@ -323,6 +324,7 @@ public class NGUI_ModeSelect_Widget : MonoBehaviour {
 	public void ResetEndlessLeaderboard()
 	{
 		endless_player_count = 0;
+		m_endless_index = 1;
 		List<GameObject> children = c_endless_widgets;
 		c_endless_widgets = new List<GameObject>();
 		
@@ -427,7 +429,7 @@ public class NGUI_ModeSelect_Widget : MonoBehaviour {
 						
 					c_endless_widgets.Add(child);
 						
-					if(c_endless_widgets.Count == 1)
+					if(c_endless_widgets.Count == 2)
 						m_endless_center = child.transform;
 				}
 				

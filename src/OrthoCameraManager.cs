@@ -54,6 +54,7 @@ public class OrthoCameraManager : MonoBehaviour
 				// Stretches x by current aspect over target aspect: 0.5625 / 0.6 = 0.9375 on
 				// 1080x1920.
 				Matrix4x4 m = Matrix4x4.Scale(new Vector3(cur_aspect/m_target_aspect, 1.0f, 1.0f));
+				inst_camera.ResetProjectionMatrix();
 				inst_camera.projectionMatrix = m * inst_camera.projectionMatrix;
 			}
 		}

@@ -272,7 +272,7 @@ public class SaveData {
 	public static void LoadOnlineProfile(ProfileEvent _callback = null) {
 		try {
 			FacebookManager.Connect(delegate(Facebook.Unity.IResult result) {
-				if ((result == null || result.Error == null) && Facebook.Unity.AccessToken.CurrentAccessToken.UserId != null) {
+				if ((result == null || result.Error == null) && FacebookManager.m_user_id != null) {
 					if (m_user_id != Facebook.Unity.AccessToken.CurrentAccessToken.UserId) {
 						if (m_user_id == "default") {
 							m_user_id = Facebook.Unity.AccessToken.CurrentAccessToken.UserId;
@@ -293,7 +293,7 @@ public class SaveData {
 					
 					DownloadProfile(_callback);
 				} else {
-					DebugManager.Log("FACEBOOK NOT CONNECTED: " + result.RawResult);
+					DebugManager.Log("FACEBOOK NOT CONNECTED: " + (result == null ? null : result.Error ?? result.RawResult));
 					if (_callback != null) {
 						_callback.Invoke();
 					}
@@ -380,6 +380,8 @@ public class SaveData {
 						}
 					});
 				});
+				// the download reports to _callback when it ends
+				return null;
 			} else {
 				DebugManager.Log("CAN NOT LOAD ONLINE DATA");
 			}

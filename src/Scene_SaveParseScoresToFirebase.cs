@@ -76,7 +76,7 @@ public class Scene_SaveParseScoresToFirebase : MonoBehaviour
 
                 // IF RESULT IS SUCCESSFUL, INVOKE CALLBACK
 
-                if ((result == null || result.Error == null) && Facebook.Unity.AccessToken.CurrentAccessToken.UserId != null)
+                if ((result == null || result.Error == null) && FacebookManager.m_user_id != null)
                 {
                     if (callback != null)
                         ThreadManager.InvokeCallback(new System.Threading.ThreadStart(() => { callback(); }));
@@ -85,7 +85,7 @@ public class Scene_SaveParseScoresToFirebase : MonoBehaviour
                 // OTHERWISE, DISPLAY ERROR
 
                 else
-                    DebugManager.Log("FACEBOOK LOGIN FAILED: " + result.RawResult);
+                    DebugManager.Log("FACEBOOK LOGIN FAILED: " + (result == null ? null : result.Error ?? result.RawResult));
 
             }));
         }

@@ -98,10 +98,12 @@ public class StateManager
 	public static void LoadState()
 	{
 		try {
-			// A missing main file gives empty state without trying the working file. A main file
-			// that fails to decrypt or cast falls back to the working file, then to empty state.
+			// A missing main file, or one that fails to decrypt or cast, falls back to the working
+			// file, then to empty state.
 			if( File.Exists( GetPath() + m_filename ) ) {
 				c_state_data = (Dictionary<string, object>)EncryptionManager.DecryptFile( GetPath() + m_filename );
+			} else if( File.Exists( GetPath() + m_workingfile ) ) {
+				c_state_data = (Dictionary<string, object>)EncryptionManager.DecryptFile( GetPath() + m_workingfile );
 			} else {
 				c_state_data = new Dictionary<string, object>();
 			}

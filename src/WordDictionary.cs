@@ -129,8 +129,8 @@ public class WordDictionary
 		string return_word = null;
 		if (local_temp_words.Count > 0) {
 			int local_random_index = (_random == null ?
-				UnityEngine.Random.Range(1, local_temp_words.Count) :
-				_random.Next(1, local_temp_words.Count));
+				UnityEngine.Random.Range(1, local_temp_words.Count + 1) :
+				_random.Next(1, local_temp_words.Count + 1));
 			int counter = 0;
 			foreach (string word in local_temp_words) {
 				return_word = word;

@@ -38,9 +38,9 @@ static class Game
 
 	/// <summary>
 	/// Quits whatever runs (the game's screens are destroyed as when leaving the title) and starts the
-	/// title scene again; with _fresh, as a first start, with no saved state.
+	/// title scene again; with _fresh, as a first start, with no saved state; then runs _wait seconds.
 	/// </summary>
-	public static void Start(bool _fresh = true, string _scene = "0")
+	public static void Start(bool _fresh = true, string _scene = "0", float _wait = 6)
 	{
 		foreach (string widget in new[] { "NGUI_Title_Screen", "NGUI_ModeSelect_Screen", "NGUI_LevelSelect_Screen", "NGUI_Tutorials_Screen", "NGUI_Credits_Screen", "NGUI_GameScreen", "NGUI_InfoScreen", "NGUI_BackgroundShader" })
 			NGUIManager.DestroyWidget(widget);
@@ -55,7 +55,7 @@ static class Game
 		StateManager.LoadState();
 		SaveData.ResetProfile();
 		Program.Start(_scene);
-		Wait(6);
+		Wait(_wait);
 	}
 
 	public static void Wait(float _seconds)

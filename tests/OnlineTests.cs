@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -39,6 +40,14 @@ public class OnlineTests
 			Assert.Equal("#1 2/50 1201, #2 1/50 1202", Ranks(Find<NGUI_ModeSelect_Widget>("NGUI_ModeSelect_Screen").m_candycane_grid));
 			Assert.Contains("m_facebook_button [enabled] press NGUI_Title_Facebook_Button", Game.Screen);
 
+			// Friends' scores are reported once, when every read is done; with no friends, at once.
+			List<int> reports = new List<int>();
+			FirebaseManager.getFriendScores(Enumerable.Range(0, 100).Select(i => "x" + i).Append("1202").ToList(), _scores => reports.Add(_scores.Count));
+			FirebaseManager.getFriendScores(new List<string>(), _scores => reports.Add(_scores.Count));
+			Assert.True(Until(() => reports.Count == 2));
+			Game.Wait(1);
+			Assert.Equal(new[] { 0, 101 }, reports.OrderBy(r => r));
+
 			// The next start loads the account's profile and syncs it by itself.
 			FB.LogOut();
 			Database(folder, "{'facebookUsers':{'1202':{'scores':{'1':77}},'1201':{'scores':{'1':30,'2':300,'3':999}}}}");
@@ -47,11 +56,18 @@ public class OnlineTests
 			Assert.Equal("1201", SaveData.m_user_id);
 			Assert.True(FB.IsLoggedIn);
 			Assert.Equal("HIGH SCORE: 999", Level(3).m_score_label.text);
+
+			// A download reports once, when it is done.
+			List<bool> loaded = new List<bool>();
+			SaveData.LoadOnlineProfile(_loaded => loaded.Add(_loaded));
+			Assert.True(Until(() => loaded.Count > 0));
+			Game.Wait(1);
+			Assert.Equal(new[] { true }, loaded);
 		});
 	}
 
 	[Fact]
-	public void ConnectWithNoAccountLogsTheFailureAndEnablesTheButtonAgain()
+	public void ConnectWithNoAccountOrAnSdkErrorLogsTheFailureAndEnablesTheButtonAgain()
 	{
 		string log = Output(() =>
 		{
@@ -64,6 +80,18 @@ public class OnlineTests
 		Assert.Contains("FACEBOOK ERROR: no Facebook test account", log);
 		Assert.True(SaveData.isDefault);
 		Assert.Contains("m_facebook_button [enabled] press NGUI_Title_Facebook_Button", Game.Screen);
+
+		// An error from the SDK while logging in ends the login.
+		log = Output(() =>
+		{
+			Assert.Equal("", Program.Press("NGUI_Title_Facebook_Button"));
+			Assert.True(FacebookManager.isConnecting);
+			FacebookManager.FacebookSDKError("SDK ERROR");
+			Assert.False(FacebookManager.isConnecting);
+			Game.Wait(1);
+		});
+		Assert.Contains("FACEBOOK NOT CONNECTED: SDK ERROR", log);
+		Assert.Contains("m_facebook_button [enabled] press NGUI_Title_Facebook_Button", Game.Screen);
 	}
 
 	[Fact]
@@ -72,14 +100,14 @@ public class OnlineTests
 		Online(folder =>
 		{
 			Account(folder, "1301", "1302", "1303");
-			Database(folder, "{'facebookUsers':{'1301':{'scores':{'1':30,'-1':1000}},'1302':{'scores':{'1':50,'-1':900}},'1303':{'scores':{'1':20,'-1':1200}}}}");
+			Database(folder, "{'facebookUsers':{'1301':{'scores':{'1':30,'-1':1000}},'1302':{'scores':{'1':50,'-1':900}},'1303':{'scores':{'1':20,'5':40,'-1':1200}}}}");
 			Game.Start();
 			Game.Press("NGUI_Title_Facebook_Button");
 			Assert.True(Until(() => Level(1) != null && SaveData.HasLevel(-1)));
 
 			NGUI_ModeSelect_Widget modes = Find<NGUI_ModeSelect_Widget>("NGUI_ModeSelect_Screen");
 			Assert.Equal("#1 50 1302, #2 30 1301, #3 20 1303", Ranks(Level(1)));
-			Assert.Equal("#1 1/50 1302, #2 1/50 1301, #3 1/50 1303", Ranks(modes.m_candycane_grid));
+			Assert.Equal("#1 5/50 1303, #2 1/50 1302, #3 1/50 1301", Ranks(modes.m_candycane_grid));
 			Assert.Equal("#1 1200 1303, #2 1000 1301, #3 900 1302", Ranks(modes.m_endless_grid));
 			Assert.Equal("HIGH SCORE: 1000", modes.m_endless_info_label.text);
 
@@ -107,6 +135,15 @@ public class OnlineTests
 			Assert.Equal(2, log.Split('\n').Count(line => line.StartsWith("FACEBOOK INVITES SENT")));
 			Assert.Contains("sent to 2 (1302, 1303)", log);
 
+			// Rebuilt with fewer players, the list starts over at the left.
+			Leaderboard rankings = SaveData.GetRankings();
+			SaveData.SetLeaderboardRankings(new Leaderboard(new Dictionary<string, Dictionary<int, double>> { { "1302", new Dictionary<int, double> { { 1, 50 } } } }));
+			Level(1).UpdateLeaderboard();
+			Game.Wait(0.1f);
+			Assert.Equal("#1 50 1302", Ranks(Level(1)));
+			Assert.False(Level(1).m_left.isEnabled);
+			SaveData.SetLeaderboardRankings(rankings);
+
 			// Portraits are fetched at 128 pixels and saved as PNG files named by the id ...
 			foreach (string id in new[] { "1301", "1302", "1303" })
 				Assert.Equal("PNG", System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(StateManager.GetPath() + id), 1, 3));
@@ -128,12 +165,24 @@ public class OnlineTests
 	{
 		Online(folder =>
 		{
-			Account(folder, "1400", "1401");
-			Database(folder, "{'facebookUsers':{'1402':{'scores':{'2':90}}}}");
 			Game.Settings.ParseFile = Path.Combine(folder, "parse.json");
 			File.WriteAllText(Game.Settings.ParseFile, "{\"results\":[{\"player\":\"1401\",\"level\":1,\"score\":100},{\"player\":\"1402\",\"level\":2,\"score\":50},{\"player\":\"1401\",\"level\":2,\"score\":80}]}");
 
+			// An error from the SDK while logging in is logged, and nothing is imported.
 			string log = Output(() =>
+			{
+				Game.Start(_scene: "2", _wait: 0);
+				for (int i = 0; i < 100 && !FacebookManager.isConnecting; i++)
+					Program.Frame();
+				FacebookManager.FacebookSDKError("SDK ERROR");
+				Game.Wait(1);
+			});
+			Assert.True(log.Contains("FACEBOOK LOGIN FAILED: SDK ERROR"), log);
+			Assert.DoesNotContain("PARSE SCORES SAVED", log);
+
+			Account(folder, "1400", "1401");
+			Database(folder, "{'facebookUsers':{'1402':{'scores':{'2':90}}}}");
+			log = Output(() =>
 			{
 				Game.Start(_scene: "2");
 				Until(() => Db("1401/scores/2") == 80);

@@ -20,11 +20,20 @@ public class SaveTests
 	}
 
 	[Fact]
-	public void MainFileThatFailsToDecryptFallsBackToTheWorkingFile()
+	public void MainFileThatFailsToDecryptNamesAnotherTypeOrIsGoneFallsBackToTheWorkingFile()
 	{
 		StateManager.SetAndSave("_TestFallback", "kept");
 		File.WriteAllBytes(StateManager.GetPath() + "bin", new byte[64]);
 
+		StateManager.LoadState();
+		Assert.Equal("kept", StateManager.Get("_TestFallback"));
+
+		// A file that names a type the game never saves is refused.
+		EncryptionManager.EncryptFile(StateManager.GetPath() + "bin", new Dictionary<string, object> { { "_TestFallback", new System.Version(1, 2) } });
+		StateManager.LoadState();
+		Assert.Equal("kept", StateManager.Get("_TestFallback"));
+
+		File.Delete(StateManager.GetPath() + "bin");
 		StateManager.LoadState();
 		Assert.Equal("kept", StateManager.Get("_TestFallback"));
 		StateManager.SaveState();

@@ -133,6 +133,15 @@ public class ServicesTests
 			Game.Wait(0.5f);
 			Assert.Equal(4.59, Camera.main.orthographicSize, 2);
 			Assert.Equal(plain * 0.9375, camera.projectionMatrix.m00, 4);
+
+			// Turned and back: the stretch is the same, not applied twice.
+			Screen.width = 1920;
+			Screen.height = 1080;
+			Game.Wait(0.1f);
+			Screen.width = 1080;
+			Screen.height = 1920;
+			Game.Wait(0.1f);
+			Assert.Equal(plain * 0.9375, camera.projectionMatrix.m00, 4);
 		}
 		finally
 		{

@@ -28,7 +28,7 @@ public class WordBoardTests
 	}
 
 	[Fact]
-	public void AFullColumnRaisesGameOverOnce()
+	public void AFullColumnRaisesGameOverOnceAndABlockDroppedAgainAtOnceStays()
 	{
 		Game.Start();
 		Game.PlayLevel(1);
@@ -41,8 +41,21 @@ public class WordBoardTests
 		board.OnGameOver += () => overs++;
 		for (int i = 0; i < 3; i++)
 			board.DropNewBlock(0);
-		Assert.NotNull(board.GetBlock(new Vector2(0, 0)));
+		Letter block = board.GetBlock(new Vector2(0, 0));
+		Assert.NotNull(block);
 		Assert.Equal(1, overs);
+
+		bool past = false;
+		block.RemoveFromBoard();
+		ThreadManager.DelayCallback(1100, () => past = true);   // runs after the removal's delayed reset
+		block.DropOnBoard(0, 0);
+		for (int i = 0; i < 100 && !past; i++)
+		{
+			System.Threading.Thread.Sleep(50);
+			Game.Wait(0.1f);
+		}
+		Assert.True(past);
+		Assert.Equal(new Vector2(0, 0), block.GetPosition());
 	}
 
 	[Fact]

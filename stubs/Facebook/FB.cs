@@ -33,7 +33,7 @@ namespace Facebook.Unity
 
 		static Account s_account;
 		static int s_request_count;
-		static readonly Queue<Action> s_answers = new Queue<Action>();
+		static readonly Queue<KeyValuePair<int, Action>> s_answers = new Queue<KeyValuePair<int, Action>>();
 		static GameObject s_host;
 
 		/// <summary>Queues an answer for the next frame.</summary>
@@ -45,7 +45,7 @@ namespace Facebook.Unity
 				UnityEngine.Object.DontDestroyOnLoad(s_host);
 				s_host.AddComponent<FacebookAnswers>();
 			}
-			s_answers.Enqueue(_answer);
+			s_answers.Enqueue(new KeyValuePair<int, Action>(Time.frameCount, _answer));
 		}
 
 		/// <summary>Gives the answers queued before this frame.</summary>
@@ -53,9 +53,9 @@ namespace Facebook.Unity
 		{
 			void Update()
 			{
-				for (int i = s_answers.Count; i > 0; i--)
+				while (s_answers.Count > 0 && s_answers.Peek().Key < Time.frameCount)
 				{
-					s_answers.Dequeue()();
+					s_answers.Dequeue().Value();
 				}
 			}
 		}

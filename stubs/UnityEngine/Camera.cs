@@ -80,6 +80,12 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>Goes back to the projection of size and aspect.</summary>
+		public void ResetProjectionMatrix()
+		{
+			m_CustomProjection = false;
+		}
+
 		public Vector3 WorldToViewportPoint(Vector3 p)
 		{
 			Vector3 local = Quaternion.Inverse(transform.rotation) * (p - transform.position);

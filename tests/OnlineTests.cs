@@ -177,7 +177,7 @@ public class OnlineTests
 				FacebookManager.FacebookSDKError("SDK ERROR");
 				Game.Wait(1);
 			});
-			Assert.True(log.Contains("FACEBOOK LOGIN FAILED: SDK ERROR"), log);
+			Assert.Contains("FACEBOOK LOGIN FAILED: SDK ERROR", log);
 			Assert.DoesNotContain("PARSE SCORES SAVED", log);
 
 			Account(folder, "1400", "1401");

@@ -14,7 +14,7 @@ public class Analytics
 			// A non-null score marks a replay, a null one a first attempt.
 			if (_score != null)
 			{
-				GameAnalyticsSDK.GameAnalytics.NewDesignEvent("LEVEL REPLAYED:" + _level, (float) _attempts);
+				GameAnalyticsSDK.GameAnalytics.NewDesignEvent("LEVEL REPLAYED:" + _level, _attempts);
 			}
 			else
 			{

@@ -149,7 +149,7 @@ public class EncryptionManager
                 {
                     BinaryFormatter binaryFormatter = new BinaryFormatter();
                     binaryFormatter.Binder = new SaveBinder();
-                    data = (binaryFormatter.Deserialize(cryptoStream));
+                    data = binaryFormatter.Deserialize(cryptoStream);
                 }
             }
         }

@@ -498,7 +498,7 @@ public class FacebookManager
             }
             // The level number is sent as the event's value to sum; attempts and score go as
             // parameters.
-            FB.LogAppEvent("fb_mobile_level_achieved", (float)_level, parameters);
+            FB.LogAppEvent("fb_mobile_level_achieved", _level, parameters);
         }
         catch (System.Exception _error)
         {

@@ -51,7 +51,7 @@ public class Score : IComparable<Score>
         if (!m_score.HasValue)
             return 1;
 
-        if (m_score.GetValueOrDefault() == other.m_score.GetValueOrDefault() && m_score.HasValue == other.m_score.HasValue)
+        if (m_score == other.m_score)
         {
             if (m_timestamp == other.m_timestamp)
                 return other.m_player_id.CompareTo(m_player_id);

@@ -94,11 +94,11 @@ public class NGUIManager : MonoBehaviour
 	// CAMERA FUNCTIONS
 	public static Camera GetForegroundCamera()
 	{
-		return (Camera)m_foreground.GetComponent<Camera>();
+		return m_foreground.GetComponent<Camera>();
 	}
 	public static Camera GetBackgroundCamera()
 	{
-		return (Camera)m_background.GetComponent<Camera>();
+		return m_background.GetComponent<Camera>();
 	}
 
 	// ENVIRONMENT INFORMATION
@@ -112,11 +112,11 @@ public class NGUIManager : MonoBehaviour
 	/// </summary>
 	public static float GetWidth()
 	{
-		return (float)m_root_panel.width * m_root.pixelSizeAdjustment;
+		return m_root_panel.width * m_root.pixelSizeAdjustment;
 	}
 	public static float GetHeight()
 	{
-		return (float)m_root_panel.height * m_root.pixelSizeAdjustment;
+		return m_root_panel.height * m_root.pixelSizeAdjustment;
 	}
 	public static float GetActualWidth()
 	{
@@ -131,37 +131,37 @@ public class NGUIManager : MonoBehaviour
 	// POSITIONAL
 	public static Vector3 ScreenToWorld(Vector3 _position)
 	{
-		return (Vector3)GetForegroundCamera().ScreenToWorldPoint(_position);
+		return GetForegroundCamera().ScreenToWorldPoint(_position);
 	}
 	public static Vector3 WorldToScreen(Vector3 _position)
 	{
-		return (Vector3)GetForegroundCamera().WorldToScreenPoint(_position);
+		return GetForegroundCamera().WorldToScreenPoint(_position);
 	}
 	public static Vector3 WorldToViewport(Vector3 _position)
 	{
-		return (Vector3)GetForegroundCamera().WorldToViewportPoint(_position);
+		return GetForegroundCamera().WorldToViewportPoint(_position);
 	}
 	public static Vector3 ViewportToWorld(Vector3 _position)
 	{
-		return (Vector3)GetForegroundCamera().ViewportToWorldPoint(_position);
+		return GetForegroundCamera().ViewportToWorldPoint(_position);
 	}
 	public static Vector3 ScreenToViewport(Vector3 _position)
 	{
-		return (Vector3)GetForegroundCamera().ScreenToViewportPoint(_position);
+		return GetForegroundCamera().ScreenToViewportPoint(_position);
 	}
 	public static Vector3 ViewportToScreen(Vector3 _position)
 	{
-		return (Vector3)GetForegroundCamera().ViewportToScreenPoint(_position);
+		return GetForegroundCamera().ViewportToScreenPoint(_position);
 	}
 	public static Vector3 GetBottomLeftWorldCoordinates()
 	{
 		// Index 0 is the bottom-left corner and 1 the top-left in the array
 		// NGUITools.GetWorldCorners returns.
-		return (Vector3)NGUITools.GetWorldCorners(GetForegroundCamera())[0];
+		return NGUITools.GetWorldCorners(GetForegroundCamera())[0];
 	}
 	public static Vector3 GetTopLeftWorldCoordinates()
 	{
-		return (Vector3)NGUITools.GetWorldCorners(GetForegroundCamera())[1];
+		return NGUITools.GetWorldCorners(GetForegroundCamera())[1];
 	}	
 
 

@@ -77,7 +77,7 @@ public class Profile {
 	}
 
 	void SetLevelData(int _level, int? _attempts, int? _score) {
-		c_levels[_level].SetData(m_user_id, _level, _attempts, (_score == null) ? new double?() : (double?)_score);
+		c_levels[_level].SetData(m_user_id, _level, _attempts, _score);
 	}
 
 	public void SetRankings(Leaderboard _rankings) {
@@ -197,7 +197,7 @@ public class SaveData {
 			m_profile.SetLevelScore(_id, _score);
 
 			// SAVE ONLINE
-			if (FacebookManager.isConnected) FirebaseManager.saveScore(FacebookManager.m_user_id, _id, (double)_score);
+			if (FacebookManager.isConnected) FirebaseManager.saveScore(FacebookManager.m_user_id, _id, _score);
 
 			SaveProfile();
 		}
@@ -342,7 +342,7 @@ public class SaveData {
 								if ((o_score.m_score != null && (c_score.m_score == null || (c_score.m_score != null && c_score.m_score.Value < o_score.m_score.Value)))) {
 									m_profile.SetLevelScore(o_score.m_level, o_score.m_score);
 								} else if ((c_score.m_score != null && (o_score.m_score == null || (o_score.m_score != null && c_score.m_score.Value > o_score.m_score.Value)))) {
-									FirebaseManager.saveScore(FacebookManager.m_user_id, o_score.m_level, (double)c_score.m_score.Value);
+									FirebaseManager.saveScore(FacebookManager.m_user_id, o_score.m_level, c_score.m_score.Value);
 								}
 							} else {
 								m_profile.AddLevel(o_score);
@@ -355,10 +355,10 @@ public class SaveData {
 								if ((o_score.m_score != null && (c_score.m_score == null || (c_score.m_score != null && c_score.m_score.Value < o_score.m_score.Value)))) {
 									m_profile.SetLevelScore(o_score.m_level, o_score.m_score);
 								} else if ((c_score.m_score != null && (o_score.m_score == null || (o_score.m_score != null && c_score.m_score.Value > o_score.m_score.Value)))) {
-									FirebaseManager.saveScore(FacebookManager.m_user_id, o_score.m_level, (double)c_score.m_score.Value);
+									FirebaseManager.saveScore(FacebookManager.m_user_id, o_score.m_level, c_score.m_score.Value);
 								}
 							} else if (c_score != null && c_score.m_score != null) {
-								FirebaseManager.saveScore(FacebookManager.m_user_id, c_score.m_level, (double)c_score.m_score.Value);
+								FirebaseManager.saveScore(FacebookManager.m_user_id, c_score.m_level, c_score.m_score.Value);
 							}
 						}
 

@@ -67,7 +67,7 @@ public class Scene_001_Standard : MonoBehaviour
         m_timer = m_timer_start;
 
         //Instantiate the game board
-        GameObject wordboard = Instantiate(m_prefab_wordboard) as GameObject;
+        GameObject wordboard = Instantiate(m_prefab_wordboard);
         wordboard.name = "WordBoard";
         m_board = wordboard.GetComponent<WordBoard>();
         m_board.HookOnWord(SetLastWord);
@@ -786,7 +786,7 @@ public class Scene_001_Standard : MonoBehaviour
     {
         if(m_board != null && m_board.IsActive())
         {
-            switch ((ModeType)(++m_current_music))
+            switch (++m_current_music)
             {
                 case ModeType.DROP:
                     AudioManager.PlayMusic(m_music_drop, 2, false, 1, 1, SwitchLevelMusic);

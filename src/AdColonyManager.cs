@@ -13,8 +13,7 @@ public class AdColonyManager
     public static bool isInitialized {get;private set;}
 	public static bool isAdShowing {get;private set;}
     public static bool isAdAvailable(AdvertisingZone? _zone = null){
-		bool res = AdColony.IsVideoAvailable(AdColonyManager.GetZoneID(_zone));
-		return res;
+		return AdColony.IsVideoAvailable(AdColonyManager.GetZoneID(_zone));
 	}
     public static string GetZoneID(AdvertisingZone? _zone = null){
         string zone_id = null;

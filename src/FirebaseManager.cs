@@ -219,10 +219,7 @@ public class FirebaseManager
 			
 			// Ids must be distinct, because Add throws on a repeat. Every friend gets an entry up
 			// front, so a friend with no scores or a failed read maps to an empty dictionary.
-			foreach( string id in facebookFriendIds ) {
-				string friend_id = id; // <- NOTE: big discovery: added local variable per iteration!!!! or else "it" (the iteratee) is reused
-				                       //.       creating lots of asynchronous issues.
-				                       //.       Also notice: local variables have to be declared before they are used in closures.
+			foreach( string friend_id in facebookFriendIds ) {
 				Dictionary<int, double> friend_scores = new Dictionary<int, double>(); // <- read by this friend's request alone
 				scores.Add( friend_id, friend_scores );
 				

@@ -402,8 +402,7 @@ public class LevelManager
     {
         if(!c_levels.ContainsKey(_id))
             throw new Exception("ERROR: LEVEL " + _id + " NOT FOUND.");
-        LevelType level = c_levels[_id];
-        return level;
+        return c_levels[_id];
     }
 
     /// <summary>

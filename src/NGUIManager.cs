@@ -275,9 +275,7 @@ public class NGUIManager : MonoBehaviour
 	/// </summary>
 	public static Vector3 SetObjectOffscreen(GameObject _object, NGUIDirection _direction)
 	{
-		Vector3 position = new Vector3();
-
-		position = GetOffScreenPosition(Vector3.zero, _direction);
+		Vector3 position = GetOffScreenPosition(Vector3.zero, _direction);
 		_object.transform.localPosition = position;
 
 		return position;
@@ -303,9 +301,7 @@ public class NGUIManager : MonoBehaviour
 
 	public static Vector3 MoveObjectOffscreen(GameObject _object, NGUIDirection _direction)
 	{
-		Vector3 position = new Vector3();
-
-		position = GetOffScreenPosition(Vector3.zero, _direction);
+		Vector3 position = GetOffScreenPosition(Vector3.zero, _direction);
 		// Springs toward the target with strength 10 rather than jumping there.
 		SpringPosition.Begin(_object, position, 10f);
 

@@ -108,7 +108,7 @@ public class NGUI_LevelSelect_Screen : MonoBehaviour
     {
         NGUIManager.RegisterForEvents("NGUI_LevelSelect_Back_Button", m_back_button.gameObject);
 
-        m_grid = base.gameObject.GetComponentInChildren<UIGrid>();
+        m_grid = gameObject.GetComponentInChildren<UIGrid>();
 
         // On center callback
         m_grid.GetComponent<UICenterOnChild>().onCenter += OnCenter;

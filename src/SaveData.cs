@@ -111,7 +111,7 @@ public class SaveData {
 
 	// Getter / Setter
 
-	public static bool isDefault { get { return (m_profile.m_user_id == "default") ? true : false; } }
+	public static bool isDefault { get { return m_profile.m_user_id == "default"; } }
 
 	// API Functions
 

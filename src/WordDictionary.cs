@@ -73,11 +73,9 @@ public class WordDictionary
 	public string CleanWord(string _word)
 	{
 		string local_clean_word = string.Empty;
-		char local_character;
 		foreach (char character in _word) {
-			local_character = character;
-			if (c_letters.Contains (Char.ToUpper (local_character))) {
-				local_clean_word += Char.ToUpper (local_character);
+			if (c_letters.Contains (Char.ToUpper (character))) {
+				local_clean_word += Char.ToUpper (character);
 			}
 		}
 

@@ -105,22 +105,22 @@ public class DebugManager : MonoBehaviour
 		});
 	}
 
-	public static void Error(string _source, string _wtf)
+	public static void Error(string _source, string _error)
 	{
 		ThreadManager.InvokeCallback(() =>
 		{
 			// Logged without _parse, so the message is not also sent as a debug analytics event.
-			Log(_wtf);
-			Analytics.Analytics_Error(_source, _wtf);
+			Log(_error);
+			Analytics.Analytics_Error(_source, _error);
 		});
 	}
 	
-	public static void Error(string _source, Exception _wtf)
+	public static void Error(string _source, Exception _error)
 	{
 		ThreadManager.InvokeCallback(() =>
 		{
-			Log("EXCEPTION: " + _source + " - " + _wtf.Message + _wtf.StackTrace);
-			Analytics.Analytics_Exception(_source, _wtf);
+			Log("EXCEPTION: " + _source + " - " + _error.Message + _error.StackTrace);
+			Analytics.Analytics_Exception(_source, _error);
 		});
 	}
 }

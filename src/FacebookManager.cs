@@ -630,12 +630,12 @@ public class FacebookManager
     {
         var responseObject = Json.Deserialize(response) as Dictionary<string, object>;
         
-        object scoresh;
+        object scores;
         List<object> result = new List<object>();
         // Returns the "data" array, or an empty list when it is absent.
-        if(responseObject.TryGetValue("data", out scoresh))
+        if(responseObject.TryGetValue("data", out scores))
         {
-            result = (List<object>)scoresh;            
+            result = (List<object>)scores;            
         }
         
         return result;

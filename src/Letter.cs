@@ -12,15 +12,15 @@ public class Letter : MonoBehaviour
     /// </summary>
     public class LetterComparer : IComparer<Vector2>
     {
-        int IComparer<Vector2>.Compare(Vector2 _1, Vector2 _2)
+        int IComparer<Vector2>.Compare(Vector2 _first, Vector2 _second)
         {
-            if (_1.y.CompareTo(_2.y) != 0)
+            if (_first.y.CompareTo(_second.y) != 0)
             {
-                return _1.y.CompareTo(_2.y);
+                return _first.y.CompareTo(_second.y);
             }
-            if (_1.x.CompareTo(_2.x) != 0)
+            if (_first.x.CompareTo(_second.x) != 0)
             {
-                return -_1.x.CompareTo(_2.x);
+                return -_first.x.CompareTo(_second.x);
             }
             return 0;
         }
@@ -272,20 +272,20 @@ public class Letter : MonoBehaviour
     /// <summary>
     /// Sets the position.
     /// </summary>
-    /// <param name="_x">The x coordinate.</param>
-    /// <param name="_y">The y coordinate.</param>
-    public void SetPosition(int _x, int _y)
+    /// <param name="_row">The row.</param>
+    /// <param name="_col">The column.</param>
+    public void SetPosition(int _row, int _col)
     {
         if (!this.m_reset)
         {
             this.Reset();
         }
 
-        this.m_board_position.Set(_x, _y);
+        this.m_board_position.Set(_row, _col);
 
         if (this.m_starting_position.x == -1 && this.m_starting_position.y == -1)
         {
-            this.m_starting_position.Set(_x, _y);
+            this.m_starting_position.Set(_row, _col);
         }
 
         if (this.m_body)

@@ -879,9 +879,9 @@ public class Scene_001_Standard : MonoBehaviour
 
             //Waiting before hiding new GUI
         }
-        catch (Exception wtf)
+        catch (Exception e)
         {
-            DebugManager.Error("SetupGUI", wtf);
+            DebugManager.Error("SetupGUI", e);
         }
 
         yield return new WaitForSeconds(3f);
@@ -899,9 +899,9 @@ public class Scene_001_Standard : MonoBehaviour
             m_board.Enable();
             Screen.sleepTimeout = SleepTimeout.NeverSleep;
         }
-        catch (Exception wtf)
+        catch (Exception e)
         {
-            DebugManager.Error("SetupGUI", wtf);
+            DebugManager.Error("SetupGUI", e);
         }
     }
 }

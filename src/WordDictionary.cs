@@ -18,12 +18,12 @@ public class WordDictionary
 
 		#region IComparer[string] implementation
 
-		int IComparer<string>.Compare (string _1, string _2)
+		int IComparer<string>.Compare (string _first, string _second)
 		{
-			if (_1.Length.CompareTo (_2.Length) != 0) {
-				return _1.Length.CompareTo (_2.Length);
-			} else if (_1.CompareTo (_2) != 0) {
-				return _1.CompareTo (_2);
+			if (_first.Length.CompareTo (_second.Length) != 0) {
+				return _first.Length.CompareTo (_second.Length);
+			} else if (_first.CompareTo (_second) != 0) {
+				return _first.CompareTo (_second);
 			} else {
 				return 0;
 			}

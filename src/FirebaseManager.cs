@@ -1,4 +1,4 @@
-#region USING STATEMENTA
+#region USING STATEMENTS
 
 using UnityEngine;
 using System.Collections;

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The game scene's jobs, played from the title through the menus: level start, words, falling
+/// The game scene, played from the title through the menus: level start, words, falling
 /// blocks, pause, victory and defeat, the endless challenge.
 /// </summary>
 public class GameTests

@@ -9,7 +9,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The online jobs: Facebook connect and the merge with the Firebase scores, the leaderboards and
+/// Online play: Facebook connect and the merge with the Firebase scores, the leaderboards and
 /// invites, and the Parse import. Each test signs in a test account of its own (ids unique to the
 /// test, as pictures stay cached for the process's life) and signs out afterwards.
 /// </summary>

@@ -8,7 +8,7 @@ using UnityEngine.Advertisements;
 using Xunit;
 
 /// <summary>
-/// Ads, analytics, the debug overlay, and the components (DESIGN jobs 15-18).
+/// Ads, analytics, the debug overlay, and the components.
 /// </summary>
 public class ServicesTests
 {

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The title scene's jobs: start, menus, settings, tutorials and credits, as the player sees them.
+/// The title scene: start, menus, settings, tutorials and credits, as the player sees them.
 /// </summary>
 public class TitleTests
 {

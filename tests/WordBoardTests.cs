@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The word board's rules that the game's jobs rest on, on boards of real levels.
+/// The word board's rules that the game rests on, on boards of real levels.
 /// </summary>
 public class WordBoardTests
 {

@@ -1,5 +1,5 @@
 // Stand-in for the Unity player itself (UnityEngine): the host API the console player program drives -
-// scenes, resources, layers, prefab assets and the frame loop (README, DESIGN.md section 5).
+// scenes, resources, layers, prefab assets and the frame loop (see the README).
 using System;
 
 namespace UnityEngine

@@ -137,10 +137,7 @@ public class GameTests
 		Game.Unlock(10);
 		Game.Start(false);
 		Game.PlayLevel(10);
-		Game.Swipe("4,1", "5,2", "6,3", "7,4", "6,4");   // CANDY, then the letters above fall
-		Game.Swipe("7,2", "7,3", "7,4");                 // GUM
-		Game.Swipe("6,3", "6,2", "6,1", "7,1");          // DROP
-		Game.Swipe("7,1", "7,2", "7,3", "7,4");          // MINT
+		SolveLevelTen();
 		Game.Wait(4);
 		Assert.Contains("m_menu_label \"VICTORY!\"", Game.Screen);
 		Assert.Contains("\"NEXT LEVEL\"", Game.Screen);
@@ -213,6 +210,15 @@ public class GameTests
 		Game.Press("NGUI_CandyCane_SelectLevel_Button");
 		Game.Press("NGUI_LevelSelect_Play_Button_" + _level);
 		Game.Wait(8);
+	}
+
+	/// <summary>Swipes level 10's puzzle words, each where the letters fell after the one before.</summary>
+	internal static void SolveLevelTen()
+	{
+		Game.Swipe("4,1", "5,2", "6,3", "7,4", "6,4");   // CANDY, then the letters above fall
+		Game.Swipe("7,2", "7,3", "7,4");                 // GUM
+		Game.Swipe("6,3", "6,2", "6,1", "7,1");          // DROP
+		Game.Swipe("7,1", "7,2", "7,3", "7,4");          // MINT
 	}
 
 	/// <summary>Clears the 50 levels, as playing them would.</summary>

@@ -69,8 +69,7 @@ public class ServicesTests
 		string output = Output(() =>
 		{
 			Game.PlayLevel(10);
-			foreach (string word in new[] { "CANDY", "GUM", "DROP", "MINT" })
-				SwipeWord(word);
+			GameTests.SolveLevelTen();
 			Game.Wait(3);
 			Game.Start(false);
 			Game.PlayLevel(10);
@@ -286,41 +285,5 @@ public class ServicesTests
 			Console.SetOut(console);
 		}
 		return output.ToString().Replace("\r", "");
-	}
-
-	/// <summary>Swipes _word over adjacent letters of the board, wherever they are now.</summary>
-	static void SwipeWord(string _word)
-	{
-		WordBoard board = Game.Board;
-		List<string> path = new List<string>();
-		for (int row = 0; row < board.GetBoardHeight(); row++)
-			for (int col = 0; col < board.GetBoardWidth(); col++)
-				if (Spell(board, _word, row, col, path))
-				{
-					Game.Swipe(path.ToArray());
-					Thread.Sleep(1100);
-					Game.Wait(1);
-					return;
-				}
-		Assert.Fail("no " + _word + " on the board\n" + Game.Screen);
-	}
-
-	static bool Spell(WordBoard _board, string _word, int _row, int _col, List<string> _path)
-	{
-		string cell = _row + "," + _col;
-		if (_row < 0 || _col < 0 || _row >= _board.GetBoardHeight() || _col >= _board.GetBoardWidth() || _path.Contains(cell))
-			return false;
-		Letter letter = _board.GetBlock(new Vector2(_row, _col));
-		if (letter == null || letter.m_text.Trim() != _word[_path.Count].ToString())
-			return false;
-		_path.Add(cell);
-		if (_path.Count == _word.Length)
-			return true;
-		for (int dr = -1; dr <= 1; dr++)
-			for (int dc = -1; dc <= 1; dc++)
-				if (Spell(_board, _word, _row + dr, _col + dc, _path))
-					return true;
-		_path.RemoveAt(_path.Count - 1);
-		return false;
 	}
 }
